@@ -9,13 +9,9 @@ using System.IO.Compression;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using MBOX_to_PST_Converter;
 using System.Data.OleDb;
 using System.Net.Mail;
 using System.Net.Sockets;
-using WizardDemoApp;
-using EML_to_PST_Converter;
-using WinFormTreeViewWithMenu;
 
 namespace RenbeRix
 {

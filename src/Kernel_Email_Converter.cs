@@ -431,7 +431,7 @@ namespace RenbeRix
                 CustomFilter.m_RestoreFilter = false;
                 funToResetSavedFilter();
                 m_List = null;
-
+                m_Choosed = "Export";
                 m_ListRoot = null;
                 CustomFilter.m_RestoreFilter = false;
                 List<TreeNode> m_CheckedNodes = new List<TreeNode>();

@@ -1,5 +1,4 @@
 using Aspose.Email;
-using Aspose.Email.Amp;
 using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Olm;
 using Aspose.Email.Storage.Pst;
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
 using System.Security.Cryptography;
-using Aspose.Imaging.FileFormats.Gif;
 using Aspose.Email.Mime;
 using System.Collections;
 using System.Diagnostics;

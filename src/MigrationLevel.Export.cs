@@ -1,0 +1,9 @@
+using System;
+
+namespace RenbeRix
+{
+    public partial class MigrationLevel
+    {
+        public void ExportMessages() { throw new NotImplementedException(); }
+    }
+}
