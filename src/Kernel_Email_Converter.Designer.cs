@@ -43,6 +43,7 @@ namespace RenbeRix
         public Kernel_Email_Converter()
         {
             InitializeComponent();
+            funToCreateUsageRecord();
         }
 
         void WriteLog(string text)

@@ -15,5 +15,6 @@ namespace RenbeRix
         void FindCheckedRootNodesFile(List<TreeNode> result, List<TreeNode> roots) { throw new NotImplementedException(); }
         long FindCheckedRootNodesSize(List<TreeNode> roots) { throw new NotImplementedException(); }
         void funToUpdateLicenseValues() { throw new NotImplementedException(); }
+        void funToCreateUsageRecord() { }
     }
 }
