@@ -68,7 +68,15 @@ namespace Aspose.Email.Mapi
         public MapiAttachmentCollection Attachments { get; } = new MapiAttachmentCollection();
 
         internal readonly List<MailAddress> to = new List<MailAddress>(), cc = new List<MailAddress>();
+        internal MailAddress from;
         internal IMapiMessageItem item;
+
+        internal void SetSender(MailAddress a)
+        {
+            from = a;
+            SenderName = a.DisplayName.Length > 0 ? a.DisplayName : a.Address;
+            SenderEmailAddress = a.Address;
+        }
 
         static string Join(List<MailAddress> list) =>
             string.Join("; ", list.Select(a => a.DisplayName.Length > 0 ? a.DisplayName : a.Address));
@@ -91,7 +99,7 @@ namespace Aspose.Email.Mapi
         public static MapiMessage FromMailMessage(MailMessage mm)
         {
             var m = new MapiMessage { Subject = mm.Subject ?? "", Body = mm.Body ?? "", DeliveryTime = mm.Date };
-            if (mm.From != null) { m.SenderName = mm.From.DisplayName.Length > 0 ? mm.From.DisplayName : mm.From.Address; m.SenderEmailAddress = mm.From.Address; }
+            if (mm.From != null) m.SetSender(mm.From);
             m.to.AddRange(mm.To);
             m.cc.AddRange(mm.CC);
             m.Headers.Add(mm.Headers);
@@ -103,7 +111,7 @@ namespace Aspose.Email.Mapi
         public MailMessage ToMailMessage(MailConversionOptions options)
         {
             var mm = new MailMessage { Subject = Subject, Body = Body, Date = DeliveryTime };
-            if (SenderEmailAddress.Length > 0 || SenderName.Length > 0) mm.From = new MailAddress(SenderEmailAddress, SenderName);
+            mm.From = from;
             mm.To.AddRange(to);
             mm.CC.AddRange(cc);
             mm.Headers.Add(Headers);
@@ -138,10 +146,9 @@ namespace Aspose.Email.Mapi
                     MessageClass = ClassOf(msg.Type),
                     Subject = msg.Subject ?? "",
                     Body = msg.BodyText ?? MailMessage.StripHtml(msg.BodyHtml),
-                    SenderName = msg.Sender?.DisplayName ?? msg.Sender?.Email ?? "",
-                    SenderEmailAddress = msg.Sender?.Email ?? "",
                     DeliveryTime = Utc(msg.ReceivedOn ?? msg.SentOn),
                 };
+                if (msg.Sender != null) m.SetSender(new MailAddress(msg.Sender.Email, msg.Sender.DisplayName));
                 if (msg.Categories != null && msg.Categories.Count > 0) m.Categories = msg.Categories.ToArray();
                 foreach (var r in msg.Recipients)
                 {
@@ -160,7 +167,7 @@ namespace Aspose.Email.Mapi
                     {
                         var ms = new MemoryStream();
                         e.Save(ms);
-                        m.Attachments.Add(new MapiAttachment { LongFileName = (e.FileName ?? e.Subject ?? "message") , Content = ms.ToArray() });
+                        m.Attachments.Add(new MapiAttachment { LongFileName = e.FileName ?? e.Subject ?? "message", Content = ms.ToArray() });
                     }
                 }
                 string c = m.MessageClass;

@@ -110,7 +110,7 @@ namespace Aspose.Email.Storage.Olm
             XElement x = Email(entryId);
             var m = new MapiMessage { MessageClass = "IPM.Note", Subject = Text(x, "OPFMessageCopySubject"), Body = Text(x, "OPFMessageCopyBody"), DeliveryTime = Time(x) };
             MailAddress from = Addresses(x, "OPFMessageCopySenderAddress").FirstOrDefault();
-            if (from != null) { m.SenderName = from.DisplayName.Length > 0 ? from.DisplayName : from.Address; m.SenderEmailAddress = from.Address; }
+            if (from != null) m.SetSender(from);
             m.to.AddRange(Addresses(x, "OPFMessageCopyToAddresses"));
             m.cc.AddRange(Addresses(x, "OPFMessageCopyCCAddresses"));
             var list = x.Element("OPFMessageCopyAttachmentList")?.Elements("messageAttachment") ?? Enumerable.Empty<XElement>();
