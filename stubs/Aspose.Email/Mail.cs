@@ -109,8 +109,3 @@ namespace Aspose.Email.Mime
     public class HeaderCollection : System.Collections.Specialized.NameValueCollection { }
 }
 
-namespace Aspose.Email.Amp
-{
-    // The program imports this namespace without using any of its types.
-    internal static class Placeholder { }
-}
