@@ -85,11 +85,15 @@ namespace RenbeRix
                 imageList1.Images.Add(new Bitmap(16, 16));
             // The tree's check images: 0 unchecked, 1 checked, 2 mixed.
             imageListState.ImageSize = new Size(16, 16);
-            foreach (ButtonState state in new[] { ButtonState.Normal, ButtonState.Checked, ButtonState.Checked | ButtonState.Inactive })
+            foreach (ButtonState state in new[] { ButtonState.Normal, ButtonState.Checked, ButtonState.Normal })
             {
                 Bitmap bmp = new Bitmap(16, 16);
                 using (Graphics g = Graphics.FromImage(bmp))
+                {
                     ControlPaint.DrawCheckBox(g, new Rectangle(1, 1, 14, 14), state | ButtonState.Flat);
+                    if (imageListState.Images.Count == 2)
+                        g.FillRectangle(Brushes.Black, 5, 5, 6, 6);
+                }
                 imageListState.Images.Add(bmp);
             }
 
@@ -133,8 +137,6 @@ namespace RenbeRix
             dataGridView1.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             DataGridViewImageColumn colItem = new DataGridViewImageColumn { HeaderText = "", Width = 30, FillWeight = 8 };
             DataGridViewImageColumn colAttach = new DataGridViewImageColumn { HeaderText = "", Width = 30, FillWeight = 8 };
-            colItem.DefaultCellStyle.NullValue = null;
-            colAttach.DefaultCellStyle.NullValue = null;
             dataGridView1.Columns.AddRange(new DataGridViewColumn[]
             {
                 colItem,
@@ -146,6 +148,13 @@ namespace RenbeRix
             dataGridView1.CellClick += dataGridView1_CellClick;
             dataGridView1.CellMouseClick += dataGridView1_CellMouseClick;
             dataGridView1.CellPainting += dataGridView1_CellPainting;
+            // An image cell without an image (no attachment) shows a blank image, not an error mark.
+            Bitmap blank = new Bitmap(16, 16);
+            dataGridView1.CellFormatting += (s, e) =>
+            {
+                if (e.Value == null && dataGridView1.Columns[e.ColumnIndex] is DataGridViewImageColumn)
+                    e.Value = blank;
+            };
 
             textBoxPreview.Name = "textBoxPreview";
             textBoxPreview.Dock = DockStyle.Fill;
