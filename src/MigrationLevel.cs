@@ -82,8 +82,8 @@ namespace RenbeRix
                     }
 
                     // Builds this root's node list. State image 1 lists the root alone, and for
-                    // MBOX root types it also adds what FindCheckedNodesOthers collects from its
-                    // children. State image 2 lists the root and what FindCheckedNodesOthers
+                    // MBOX root types and OLM it also adds what FindCheckedNodesOthers collects
+                    // from its children. State image 2 lists the root and what FindCheckedNodesOthers
                     // collects. Any other state lists only what FindCheckedNodesOthers collects,
                     // so the root itself is not extracted.
                     List<TreeNode> lstNode = new List<TreeNode>();
@@ -93,10 +93,10 @@ namespace RenbeRix
                         {
                             lstNode.Add(tr);
                             FolderIdGetSet objGS1 = (FolderIdGetSet)tr.Tag;
-                            // The MBOX folder handling in this method lists only the node's own
-                            // folder. Without this step, child nodes under an MBOX root in state
-                            // image 1 would never reach the node loop.
-                            if (objGS1.Type == "MBOX Root Folder" || objGS1.Type == "MBOX Root Folder File")
+                            // The MBOX folder and OLM handling in this method lists only the
+                            // node's own folder. Without this step, child nodes under an MBOX or
+                            // OLM root in state image 1 would never reach the node loop.
+                            if (objGS1.Type == "MBOX Root Folder" || objGS1.Type == "MBOX Root Folder File" || objGS1.Type == "OLM")
                             {
                                 if (tr.Nodes.Count > 0)
                                     FindCheckedNodesOthers(lstNode, tr.Nodes);
@@ -139,12 +139,14 @@ namespace RenbeRix
                             iProcessing = 0;
                             progressBar1.Invoke(new Action(() => progressBar1.Maximum = 0));
                             FolderIdGetSet objGS2 = (FolderIdGetSet)trN.Tag;
-                            // Three groups follow. State image 1 calls the whole-folder handlers.
-                            // A node with a parent in any other state is extracted as a single
-                            // folder. A parentless node in another state (a root in state image 2)
-                            // falls to the last group, which covers only the EMLX, EML, MBOX and
+                            // Three groups follow. State image 1 calls the whole-folder handlers,
+                            // except for OLM. A node with a parent in any other state, and every
+                            // OLM node (root or not, in any state), is extracted as a single
+                            // folder; an OLM node's checked subfolders are listed as nodes of
+                            // their own. A parentless node in another state (a root in state image
+                            // 2) falls to the last group, which covers only the EMLX, EML, MBOX and
                             // MSG folder types and OST/PST.
-                            if (trN.StateImageIndex == 1)
+                            if (trN.StateImageIndex == 1 && !(objGS2).Type.Equals("OLM"))
                             {
                                 if ((objGS2).Type.Equals("OST/PST"))
                                 {
@@ -526,7 +528,7 @@ namespace RenbeRix
                                     ExportSearchMSGFolder(trN);
                                 }
                             }
-                            else if (trN.Parent != null)
+                            else if (trN.Parent != null || (objGS2).Type.Equals("OLM"))
                             {
                                 // A single OST/PST folder: only this folder's own messages are
                                 // read and handed to FunToExtractAttachmentPstMIC with the output
