@@ -132,6 +132,7 @@ namespace RenbeRix
             }
             return lstMessages;
         }
+
         /// <summary>
         /// A PST/OST folder node and its subfolder nodes, each into
         /// m_MainPath\(node FullPath without ':'), with the single-folder handler's fallback.
@@ -197,7 +198,7 @@ namespace RenbeRix
         void ExportMBOXFolder(TreeNode node, string id, string path)
         {
             List<MailMessage> lstMM = funToReadMBOX(path);
-            string[] arrForPath = path.Split('\\').Last().Split('.');
+            string[] arrForPath = path.Split('\\', '/').Last().Split('.');
             string strPath = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + node.FullPath.Replace(":", "")) + "\\" + arrForPath[arrForPath.Length - 1];
             funToRunItems(strPath, path, lstMM.Count, null, i => MapiMessage.FromMailMessage(lstMM[i]));
         }
