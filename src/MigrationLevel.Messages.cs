@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Aspose.Email;
+using Aspose.Email.Mapi;
+using Aspose.Email.Storage.Olm;
+using Aspose.Email.Storage.Pst;
+
+namespace RenbeRix
+{
+    public partial class MigrationLevel
+    {
+        /// <summary>
+        /// The walk shared by the address and export runs: the roots of
+        /// Kernel_Email_Converter.m_ListRoot with Extract2's licence checks, node lists, caps,
+        /// usage record, progress and Stop. funToMessage gets every message with the tree node
+        /// that holds it; funToFinish (may be null) runs after the walk, before the window shows
+        /// the end. strRun and strItem name the run in the labels ("Extraction", "Extracting").
+        /// </summary>
+        void funToWalkMessages(string strRun, string strItem, Action<TreeNode, MailMessage> funToMessage, Action funToFinish)
+        {
+            try
+            {
+                progressBar1.Invoke(new Action(() => progressBar1.Minimum = 0));
+                m_bool = false;
+                bool bFree = CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion;
+                Func<string, string, bool> funToValidate = bFree ? (Func<string, string, bool>)funToValidateLicenseFree : funToValidateLicense;
+                foreach (TreeNode tr in Kernel_Email_Converter.m_ListRoot)
+                {
+                    if (m_bool)
+                        break;
+                    FolderIdGetSet objGS = (FolderIdGetSet)tr.Tag;
+                    if (objGS.Type == "Outlook" && !funToValidate(objGS.RootID, objGS.RootID))
+                        continue;
+                    if (objGS.Type == "OST/PST" && !funToValidate(objGS.RootID, objGS.Path))
+                        continue;
+
+                    // Extract2's node list: a checked root alone (with its checked subfolders for
+                    // the types whose handler reads only its own folder), a mixed root with its
+                    // checked nodes, else only the checked nodes below it.
+                    List<TreeNode> lstNode = new List<TreeNode>();
+                    if (tr.StateImageIndex == 1 || tr.StateImageIndex == 2)
+                        lstNode.Add(tr);
+                    if (tr.StateImageIndex != 1 || objGS.Type == "MBOX Root Folder" || objGS.Type == "MBOX Root Folder File" || objGS.Type == "OLM")
+                        FindCheckedNodesOthers(lstNode, tr.Nodes);
+
+                    foreach (TreeNode trN in lstNode)
+                    {
+                        if (m_bool)
+                            break;
+                        FolderIdGetSet objGS2 = (FolderIdGetSet)trN.Tag;
+                        if (objGS2.Type == "MBOX File" && !funToValidate(objGS2.RootID, objGS2.RootID))
+                            continue;
+                        // A checked EML, EMLX, MSG or PST folder covers its whole subtree.
+                        bool bSubtree = trN.StateImageIndex == 1 && (objGS2.Type == "EML Folder" || objGS2.Type == "EMLX Folder" || objGS2.Type == "MSG Folder" || objGS2.Type == "OST/PST");
+                        funToWalkNode(trN, bSubtree, bFree, strItem, funToMessage);
+                    }
+                }
+                m_PS = null;
+                if (funToFinish != null)
+                    funToFinish();
+
+                label1.Invoke(new Action(() => label1.Text = m_bool ? "Data " + strRun.ToLower() + " aborted by the user." : strRun + " Completed."));
+                button1.Invoke(new Action(() => button1.Text = "Done"));
+                if (progressBar1.Maximum == 0)
+                    progressBar1.Invoke(new Action(() => progressBar1.Maximum = 1));
+                try
+                {
+                    progressBar1.Invoke(new Action(() => progressBar1.Value = progressBar1.Maximum));
+                }
+                catch (Exception)
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                if (m_BoolLogReport)
+                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+            }
+            try
+            {
+                button2.Invoke(new Action(() => button2.Enabled = true));
+                if (m_LMkey != null)
+                    m_LMkey.Close();
+                if (m_CUkey != null)
+                    m_CUkey.Close();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// One node: its own messages (and with bSubtree those of its subfolders' nodes), the
+        /// free edition's byte cap on source files and the usage record of their bytes.
+        /// </summary>
+        void funToWalkNode(TreeNode trN, bool bSubtree, bool bFree, string strItem, Action<TreeNode, MailMessage> funToMessage)
+        {
+            FolderIdGetSet objGS2 = (FolderIdGetSet)trN.Tag;
+            labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = trN.FullPath));
+            labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, objGS2.Path)));
+            try
+            {
+                progressBar1.Invoke(new Action(() => progressBar1.Value = 0));
+            }
+            catch (Exception)
+            {
+            }
+            progressBar1.Invoke(new Action(() => progressBar1.Maximum = 0));
+            try
+            {
+                string[] files = funToListNodeFiles(objGS2);
+                List<MailMessage> lstMM = files == null ? funToReadNodeMessages(objGS2, bFree) : null;
+                int iTotal = files != null ? files.Length : lstMM.Count;
+                long sizeSelected = 0;
+                progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
+                for (int i = 1; i <= iTotal && !m_bool; i++)
+                {
+                    try
+                    {
+                        MailMessage mm = lstMM == null ? null : lstMM[i - 1];
+                        if (files != null)
+                        {
+                            // Extract2's cap: tested before the file is counted.
+                            if (bFree && (sizeSelected + CForLaunchUp.m_UsedSizeFree) >= 268435456000)
+                                break;
+                            sizeSelected += new FileInfo(files[i - 1]).Length;
+                        }
+                        try
+                        {
+                            progressBar1.Invoke(new Action(() => progressBar1.Value = i));
+                            label1.Invoke(new Action(() => label1.Text = strItem + " item No.- " + i.ToString() + " of " + iTotal.ToString()));
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        funToMessage(trN, mm ?? funToLoadFileMessage(files[i - 1]));
+                    }
+                    catch (Exception ex)
+                    {
+                        WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                        if (m_BoolLogReport)
+                            WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+                    }
+                }
+                if (sizeSelected > 0)
+                    funToStoreUsedSize(sizeSelected, bFree);
+            }
+            catch (Exception ex)
+            {
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                if (m_BoolLogReport)
+                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+            }
+            if (bSubtree)
+            {
+                foreach (TreeNode child in trN.Nodes)
+                {
+                    if (m_bool)
+                        break;
+                    funToWalkNode(child, true, bFree, strItem, funToMessage);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The message files of a file-based node: *.eml, *.emlx or *.msg directly in its folder,
+        /// or its one file; null for the other types.
+        /// </summary>
+        string[] funToListNodeFiles(FolderIdGetSet objGS)
+        {
+            switch (objGS.Type)
+            {
+                case "EML Folder":
+                case "MBOX Root Folder":
+                case "MBOX Folder":
+                    return Directory.GetFiles(objGS.Path, "*.eml");
+                case "EMLX Folder":
+                    return Directory.GetFiles(objGS.Path, "*.emlx");
+                case "MSG Folder":
+                    return Directory.GetFiles(objGS.Path, "*.msg");
+                case "EML File":
+                case "EMLX File":
+                case "MSG File":
+                    return new string[] { objGS.Path };
+            }
+            return null;
+        }
+
+        MailMessage funToLoadFileMessage(string file)
+        {
+            string ext = Path.GetExtension(file).ToLower();
+            LoadOptions options = ext == ".emlx" ? new EmlxLoadOptions() : ext == ".msg" ? (LoadOptions)new MsgLoadOptions() : new EmlLoadOptions();
+            return MapiMessage.Load(file, options).ToMailMessage(new MailConversionOptions());
+        }
+
+        /// <summary>
+        /// The messages of an mbox file, an OLM folder (the free edition takes 10 a folder, as
+        /// Extract2 does) or a PST folder.
+        /// </summary>
+        List<MailMessage> funToReadNodeMessages(FolderIdGetSet objGS, bool bFree)
+        {
+            List<MailMessage> lstMM = new List<MailMessage>();
+            if (objGS.Type == "MBOX File")
+            {
+                lstMM = funToReadMBOX(objGS.Path);
+            }
+            else if (objGS.Type == "OLM")
+            {
+                m_OLM = OlmStorage.FromFile(objGS.Path);
+                OlmFolder olmFolder = null;
+                foreach (string strr in objGS.RootID.Substring(0, objGS.RootID.Length - 1).Split('\\'))
+                    olmFolder = olmFolder == null ? m_OLM.GetFolder(strr, true) : olmFolder.GetSubFolder(strr, true);
+                IEnumerable<OlmMessageInfo> messages = bFree && olmFolder.MessageCount > 10 ? olmFolder.EnumerateMessages(0, 10) : olmFolder.EnumerateMessages();
+                foreach (OlmMessageInfo info in messages)
+                    lstMM.Add(m_OLM.ExtractMapiMessage(info).ToMailMessage(new MailConversionOptions()));
+            }
+            else if (objGS.Type == "OST/PST")
+            {
+                if (m_PS != null)
+                    m_PS.Dispose();
+                m_PS = PersonalStorage.FromFile(objGS.Path);
+                FolderInfo selectedFolder;
+                if (m_PS.TryToGetFolderById(objGS.Id, out selectedFolder))
+                    foreach (MessageInfo info in selectedFolder.GetContents())
+                        lstMM.Add(m_PS.ExtractMessage(info).ToMailMessage(new MailConversionOptions()));
+            }
+            return lstMM;
+        }
+
+        /// <summary>
+        /// The usage record as Extract2 writes it: the free edition adds to m_UsedSizeFree ("v7"
+        /// under HKLM), the licensed one to m_UsedSize ("v12" under HKLM and HKCU).
+        /// </summary>
+        void funToStoreUsedSize(long size, bool bFree)
+        {
+            try
+            {
+                if (bFree)
+                {
+                    CForLaunchUp.m_UsedSizeFree = CForLaunchUp.m_UsedSizeFree + size;
+                    m_LMkey.SetValue("v7", AesOperation.Encrypt(CForLaunchUp.m_UsedSizeFree.ToString(), funToIV(), funToAESKEY()));
+                }
+                else
+                {
+                    CForLaunchUp.m_UsedSize = CForLaunchUp.m_UsedSize + size;
+                    string strNumber9 = AesOperation.Encrypt(CForLaunchUp.m_UsedSize.ToString(), funToIV(), funToAESKEY());
+                    m_LMkey.SetValue("v12", strNumber9);
+                    m_CUkey.SetValue("v12", strNumber9);
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                if (m_BoolLogReport)
+                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+            }
+        }
+    }
+}
