@@ -14,15 +14,15 @@ namespace RenbeRix
         {
             funToWalkMessages("Export", "Exporting", (trN, mm) =>
             {
-                string strFolder = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                Directory.CreateDirectory(strFolder);
+                string strFolder = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", ""));
+                Directory.CreateDirectory(funToVerifyLongPath(strFolder));
                 string strName = string.IsNullOrWhiteSpace(mm.Subject) ? "No Subject" : mm.Subject;
                 foreach (char cInvalid in Path.GetInvalidFileNameChars())
                     strName = strName.Replace(cInvalid, '_');
                 string strPath = strFolder + "\\" + strName + ".eml";
-                for (int n = 1; File.Exists(strPath); n++)
+                for (int n = 1; File.Exists(funToVerifyLongPath(strPath)); n++)
                     strPath = strFolder + "\\" + strName + " (" + n + ").eml";
-                mm.Save(strPath);
+                mm.Save(funToVerifyLongPath(strPath));
             }, null);
         }
     }

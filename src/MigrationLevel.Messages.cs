@@ -76,9 +76,7 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
-                if (m_BoolLogReport)
-                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+                funToWriteLogs(ex);
             }
             try
             {
@@ -121,13 +119,12 @@ namespace RenbeRix
                 {
                     try
                     {
-                        MailMessage mm = lstMM == null ? null : lstMM[i - 1];
                         if (files != null)
                         {
                             // Extract2's cap: tested before the file is counted.
                             if (bFree && (sizeSelected + CForLaunchUp.m_UsedSizeFree) >= 268435456000)
                                 break;
-                            sizeSelected += new FileInfo(files[i - 1]).Length;
+                            sizeSelected += new FileInfo(funToVerifyLongPath(files[i - 1])).Length;
                         }
                         try
                         {
@@ -137,13 +134,11 @@ namespace RenbeRix
                         catch (Exception)
                         {
                         }
-                        funToMessage(trN, mm ?? funToLoadFileMessage(files[i - 1]));
+                        funToMessage(trN, files != null ? funToLoadFileMessage(files[i - 1]) : lstMM[i - 1]);
                     }
                     catch (Exception ex)
                     {
-                        WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
-                        if (m_BoolLogReport)
-                            WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+                        funToWriteLogs(ex);
                     }
                 }
                 if (sizeSelected > 0)
@@ -151,9 +146,7 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
-                if (m_BoolLogReport)
-                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+                funToWriteLogs(ex);
             }
             if (bSubtree)
             {
@@ -172,29 +165,45 @@ namespace RenbeRix
         /// </summary>
         string[] funToListNodeFiles(FolderIdGetSet objGS)
         {
+            string searchPattern = null;
             switch (objGS.Type)
             {
                 case "EML Folder":
                 case "MBOX Root Folder":
                 case "MBOX Folder":
-                    return Directory.GetFiles(objGS.Path, "*.eml");
+                    searchPattern = "*.eml";
+                    break;
                 case "EMLX Folder":
-                    return Directory.GetFiles(objGS.Path, "*.emlx");
+                    searchPattern = "*.emlx";
+                    break;
                 case "MSG Folder":
-                    return Directory.GetFiles(objGS.Path, "*.msg");
+                    searchPattern = "*.msg";
+                    break;
                 case "EML File":
                 case "EMLX File":
                 case "MSG File":
                     return new string[] { objGS.Path };
+                default:
+                    return null;
             }
-            return null;
+            // Listed again in the extended-length form when the first listing throws, as
+            // Extract2 does.
+            string path11 = funToVerifyLongPath(objGS.Path);
+            try
+            {
+                return Directory.GetFiles(path11, searchPattern);
+            }
+            catch (Exception)
+            {
+                return Directory.GetFiles(funToReturnLongPathValid(path11), searchPattern);
+            }
         }
 
         MailMessage funToLoadFileMessage(string file)
         {
             string ext = Path.GetExtension(file).ToLower();
             LoadOptions options = ext == ".emlx" ? new EmlxLoadOptions() : ext == ".msg" ? (LoadOptions)new MsgLoadOptions() : new EmlLoadOptions();
-            return MapiMessage.Load(file, options).ToMailMessage(new MailConversionOptions());
+            return MapiMessage.Load(funToReturnLongPathValid(funToVerifyLongPath(file)), options).ToMailMessage(new MailConversionOptions());
         }
 
         /// <summary>
@@ -254,9 +263,7 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
-                if (m_BoolLogReport)
-                    WriteLogOuter(DateTime.Now.ToString() + "___" + ex.Message + "\n______________________________________\n");
+                funToWriteLogs(ex);
             }
         }
     }
