@@ -82,8 +82,8 @@ namespace RenbeRix.Tests
                 Samples.Message("Ann <ann@example.com>", "eve@example.com", null, "three", "3", DateTime.Now));
             string eml = Directory.CreateDirectory(Path.Combine(dir, "Mail")).FullName;
             string sub = Directory.CreateDirectory(Path.Combine(eml, "Sub")).FullName;
-            Samples.Eml(eml, "a.eml", Samples.Message("ANN@example.com", "fred@example.com", null, "four", "4", DateTime.Now));
-            Samples.Eml(sub, "b.eml", Samples.Message("gina@example.com", "Eve@Example.com", null, "five", "5", DateTime.Now));
+            string a = Samples.Eml(eml, "a.eml", Samples.Message("ANN@example.com", "fred@example.com", null, "four", "4", DateTime.Now));
+            string b = Samples.Eml(sub, "b.eml", Samples.Message("gina@example.com", "Eve@Example.com", null, "five", "5", DateTime.Now));
 
             string end = Jobs.Press("buttonEmail_Click", dest, Jobs.Node("MBOX File", mbox, mbox), Jobs.Node("EML Folder", eml, eml, Jobs.Node("EML Folder", sub, eml)));
 
@@ -93,6 +93,9 @@ namespace RenbeRix.Tests
             Assert.Equal(new[] { "ann", "bob", "carl", "dora", "eve", "fred", "gina" },
                 lines.Skip(1).Select(l => l.Split(',')[1].Trim('"').Split('@')[0].ToLower()).OrderBy(a => a));
             Assert.Contains("\"Carl\",\"carl@example.com\"", lines);
+            // The usage record as Extract2 keeps it: the mbox takes the free file, the EML files count bytes.
+            Assert.Equal(new[] { mbox }, CForLaunchUp.m_UsedFilesFree);
+            Assert.Equal(new FileInfo(a).Length + new FileInfo(b).Length, CForLaunchUp.m_UsedSizeFree);
         }
     }
 }
