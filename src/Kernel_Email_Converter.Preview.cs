@@ -93,13 +93,7 @@ namespace RenbeRix
                     try
                     {
                         MailMessage mail = funToReturnRowMessage(row.Tag);
-                        string name = string.IsNullOrWhiteSpace(mail.Subject) ? "No Subject" : mail.Subject;
-                        foreach (char cInvalid in Path.GetInvalidFileNameChars())
-                            name = name.Replace(cInvalid, '_');
-                        string path = Path.Combine(folder, name + ".eml");
-                        for (int n = 1; File.Exists(path); n++)
-                            path = Path.Combine(folder, name + " (" + n + ").eml");
-                        mail.Save(path);
+                        MigrationLevel.funToSaveAsEml(mail, folder);
                         if (row.Tag is string && File.Exists((string)row.Tag))
                             size += new FileInfo((string)row.Tag).Length;
                     }
@@ -109,27 +103,7 @@ namespace RenbeRix
                     }
                 }
                 if (size > 0)
-                {
-                    try
-                    {
-                        if (bFree)
-                        {
-                            CForLaunchUp.m_UsedSizeFree = CForLaunchUp.m_UsedSizeFree + size;
-                            ml.m_LMkey.SetValue("v7", AesOperation.Encrypt(CForLaunchUp.m_UsedSizeFree.ToString(), funToIV(), funToAESKEY()));
-                        }
-                        else
-                        {
-                            CForLaunchUp.m_UsedSize = CForLaunchUp.m_UsedSize + size;
-                            string strNumber = AesOperation.Encrypt(CForLaunchUp.m_UsedSize.ToString(), funToIV(), funToAESKEY());
-                            ml.m_LMkey.SetValue("v12", strNumber);
-                            ml.m_CUkey.SetValue("v12", strNumber);
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
-                    }
-                }
+                    ml.funToStoreUsedSize(size, bFree);
             }
         }
     }

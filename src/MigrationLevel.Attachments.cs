@@ -16,7 +16,7 @@ namespace RenbeRix
         /// The extension of an attachment name in the form of ExtractAttachments.m_ExtFilter
         /// entries: ".pdf" for "a.pdf", "" for a name without one.
         /// </summary>
-        string GetExtension(string name)
+        static string GetExtension(string name)
         {
             int iDot = name.LastIndexOf('.');
             return iDot < 0 || iDot == name.Length - 1 || name.IndexOfAny(new[] { '\\', '/' }, iDot) >= 0 ? "" : name.Substring(iDot);
@@ -28,13 +28,7 @@ namespace RenbeRix
         /// </summary>
         void FunToSaveAttachmentUnique(string path, string kind, object attach)
         {
-            int iSlash = path.LastIndexOf('\\');
-            string strName = path.Substring(iSlash + 1);
-            string strExt = GetExtension(strName);
-            string strPath = path;
-            for (int n = 1; File.Exists(funToVerifyLongPath(strPath)); n++)
-                strPath = path.Substring(0, iSlash + 1) + strName.Substring(0, strName.Length - strExt.Length) + " (" + n + ")" + strExt;
-            using (FileStream fs = new FileStream(funToVerifyLongPath(strPath), FileMode.CreateNew))
+            using (FileStream fs = new FileStream(funToVerifyLongPath(funToUniquePath(path)), FileMode.CreateNew))
             {
                 if (kind == "MSG")
                 {
@@ -49,6 +43,20 @@ namespace RenbeRix
                     stream.CopyTo(fs);
                 }
             }
+        }
+
+        /// <summary>
+        /// path when no file stands there, else the first free "name (1).ext", "name (2).ext"...
+        /// </summary>
+        public static string funToUniquePath(string path)
+        {
+            int iSlash = path.LastIndexOf('\\');
+            string strName = path.Substring(iSlash + 1);
+            string strExt = GetExtension(strName);
+            string strPath = path;
+            for (int n = 1; File.Exists(funToVerifyLongPath(strPath)); n++)
+                strPath = path.Substring(0, iSlash + 1) + strName.Substring(0, strName.Length - strExt.Length) + " (" + n + ")" + strExt;
+            return strPath;
         }
 
         /// <summary>
@@ -80,7 +88,7 @@ namespace RenbeRix
         /// A path of MAX_PATH (260) characters or more gets its extended-length form; a shorter
         /// one is returned as it is.
         /// </summary>
-        string funToVerifyLongPath(string path)
+        static string funToVerifyLongPath(string path)
         {
             return path.Length >= 260 ? funToReturnLongPathValid(path) : path;
         }
@@ -90,7 +98,7 @@ namespace RenbeRix
         /// "\\server\share\x" gives "\\?\UNC\server\share\x", "C:\x" gives "\\?\C:\x"; a
         /// path that already starts with "\\?\" (or has neither form) is returned as it is.
         /// </summary>
-        string funToReturnLongPathValid(string path)
+        static string funToReturnLongPathValid(string path)
         {
             if (path.StartsWith("\\\\?\\"))
                 return path;
@@ -200,7 +208,8 @@ namespace RenbeRix
             List<MailMessage> lstMM = funToReadMBOX(path);
             string[] arrForPath = path.Split('\\', '/').Last().Split('.');
             string strPath = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + node.FullPath.Replace(":", "")) + "\\" + arrForPath[arrForPath.Length - 1];
-            funToRunItems(strPath, path, lstMM.Count, null, i => MapiMessage.FromMailMessage(lstMM[i]));
+            string path22 = strToCreateDirectory(strPath, lstMM.Count);
+            funToRunItems(path, "Extracting", lstMM.Count, null, i => funToSaveAttachments(MapiMessage.FromMailMessage(lstMM[i]).Attachments, path22));
         }
 
         void ExportSearchEMLFolder(TreeNode node)
@@ -232,7 +241,8 @@ namespace RenbeRix
         /// </summary>
         void FunToExtractAttachmentPstMID(string path, FolderIdGetSet gs, FolderIdGetSet gs1, IList<string> entryIds, bool bRecursive)
         {
-            funToRunItems(path, gs.Path, entryIds.Count, null, i => m_PS.ExtractMessage(entryIds[i]));
+            string path22 = strToCreateDirectory(path, entryIds.Count);
+            funToRunItems(gs.Path, "Extracting", entryIds.Count, null, i => funToSaveAttachments(m_PS.ExtractMessage(entryIds[i]).Attachments, path22));
         }
 
         /// <summary>
@@ -257,37 +267,42 @@ namespace RenbeRix
         /// </summary>
         void funToExportFiles(TreeNode node, string path, string searchPattern, LoadOptions load)
         {
-            string[] files = new[] { path };
-            if (searchPattern != null)
-            {
-                string path11 = funToVerifyLongPath(path);
-                try
-                {
-                    files = Directory.GetFiles(path11, searchPattern);
-                }
-                catch (Exception)
-                {
-                    files = Directory.GetFiles(funToReturnLongPathValid(path11), searchPattern);
-                }
-            }
+            string[] files = searchPattern == null ? new[] { path } : funToListFiles(path, searchPattern);
             string strPath = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + node.FullPath.Replace(":", ""));
-            funToRunItems(strPath, path, files.Length, files, i => MapiMessage.Load(funToReturnLongPathValid(funToVerifyLongPath(files[i])), load));
+            string path22 = strToCreateDirectory(strPath, files.Length);
+            funToRunItems(path, "Extracting", files.Length, files, i => funToSaveAttachments(MapiMessage.Load(funToReturnLongPathValid(funToVerifyLongPath(files[i])), load).Attachments, path22));
         }
 
         /// <summary>
-        /// Runs one folder's iTotal items into the output folder strPath as Extract2's blocks do:
-        /// the label shows strSource, the bar and "Extracting item No.- i of n" follow the items,
-        /// m_bool stops the loop, and a failed item is logged and skipped. When the items are
-        /// files, their bytes are counted before each is read: free or expired copies stop once
-        /// the bytes counted plus CForLaunchUp.m_UsedSizeFree reach 250 GB, and the bytes are
-        /// recorded after the loop ("v12" under HKLM and HKCU when licensed, "v7" under HKLM for
-        /// the free edition).
+        /// The files in a folder that match searchPattern, listed again in the extended-length
+        /// form when the first listing throws, as Extract2 does.
         /// </summary>
-        void funToRunItems(string strPath, string strSource, int iTotal, string[] files, Func<int, MapiMessage> funToLoad)
+        string[] funToListFiles(string path, string searchPattern)
         {
+            string path11 = funToVerifyLongPath(path);
+            try
+            {
+                return Directory.GetFiles(path11, searchPattern);
+            }
+            catch (Exception)
+            {
+                return Directory.GetFiles(funToReturnLongPathValid(path11), searchPattern);
+            }
+        }
+
+        /// <summary>
+        /// Runs one folder's iTotal items as Extract2's blocks do: the label shows strSource, the
+        /// bar and "(strItem) item No.- i of n" follow the items, m_bool stops the loop, and a
+        /// failed item is logged and skipped. When the items are files, their bytes are counted
+        /// before each is read: free or expired copies stop once the bytes counted plus
+        /// CForLaunchUp.m_UsedSizeFree reach 250 GB, and the bytes go to the usage record after
+        /// the loop.
+        /// </summary>
+        void funToRunItems(string strSource, string strItem, int iTotal, string[] files, Action<int> funToItem)
+        {
+            bool bFree = CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion;
             labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = strSource));
             labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, strSource)));
-            string path22 = strToCreateDirectory(strPath, iTotal);
             long sizeSelectedLDC = 0;
             try
             {
@@ -305,7 +320,7 @@ namespace RenbeRix
                         break;
                     if (files != null)
                     {
-                        if ((CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion) && (sizeSelectedLDC + CForLaunchUp.m_UsedSizeFree) >= 268435456000)
+                        if (bFree && (sizeSelectedLDC + CForLaunchUp.m_UsedSizeFree) >= 268435456000)
                             break;
                         sizeSelectedLDC += new FileInfo(funToVerifyLongPath(files[i - 1])).Length;
                     }
@@ -313,12 +328,12 @@ namespace RenbeRix
                     try
                     {
                         progressBar1.Invoke(new Action(() => progressBar1.Value = iItem));
-                        label1.Invoke(new Action(() => label1.Text = "Extracting item No.- " + iItem.ToString() + " of " + iTotal.ToString()));
+                        label1.Invoke(new Action(() => label1.Text = strItem + " item No.- " + iItem.ToString() + " of " + iTotal.ToString()));
                     }
                     catch (Exception)
                     {
                     }
-                    funToSaveAttachments(funToLoad(i - 1).Attachments, path22);
+                    funToItem(i - 1);
                 }
                 catch (Exception ex)
                 {
@@ -326,24 +341,7 @@ namespace RenbeRix
                 }
             }
             if (sizeSelectedLDC > 0)
-            {
-                try
-                {
-                    bool bLicensed = CForLaunchUp.m_bFreeVersion == false && CForLaunchUp.m_bExpiredVersion == false;
-                    if (bLicensed)
-                        CForLaunchUp.m_UsedSize = CForLaunchUp.m_UsedSize + sizeSelectedLDC;
-                    else
-                        CForLaunchUp.m_UsedSizeFree = CForLaunchUp.m_UsedSizeFree + sizeSelectedLDC;
-                    string strNumber9 = AesOperation.Encrypt((bLicensed ? CForLaunchUp.m_UsedSize : CForLaunchUp.m_UsedSizeFree).ToString(), funToIV(), funToAESKEY());
-                    m_LMkey.SetValue(bLicensed ? "v12" : "v7", strNumber9);
-                    if (bLicensed)
-                        m_CUkey.SetValue("v12", strNumber9);
-                }
-                catch (Exception ex)
-                {
-                    funToWriteLogs(ex);
-                }
-            }
+                funToStoreUsedSize(sizeSelectedLDC, bFree);
         }
 
         /// <summary>

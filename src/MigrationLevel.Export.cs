@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Aspose.Email;
 
 namespace RenbeRix
 {
@@ -16,14 +17,20 @@ namespace RenbeRix
             {
                 string strFolder = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", ""));
                 Directory.CreateDirectory(funToVerifyLongPath(strFolder));
-                string strName = string.IsNullOrWhiteSpace(mm.Subject) ? "No Subject" : mm.Subject;
-                foreach (char cInvalid in Path.GetInvalidFileNameChars())
-                    strName = strName.Replace(cInvalid, '_');
-                string strPath = strFolder + "\\" + strName + ".eml";
-                for (int n = 1; File.Exists(funToVerifyLongPath(strPath)); n++)
-                    strPath = strFolder + "\\" + strName + " (" + n + ").eml";
-                mm.Save(funToVerifyLongPath(strPath));
+                funToSaveAsEml(mm, strFolder);
             }, null);
+        }
+
+        /// <summary>
+        /// Saves a message as "(subject).eml" in the folder, with invalid name characters replaced
+        /// by '_' and " (1)", " (2)"... when the name is taken.
+        /// </summary>
+        public static void funToSaveAsEml(MailMessage mm, string strFolder)
+        {
+            string strName = string.IsNullOrWhiteSpace(mm.Subject) ? "No Subject" : mm.Subject;
+            foreach (char cInvalid in Path.GetInvalidFileNameChars())
+                strName = strName.Replace(cInvalid, '_');
+            mm.Save(funToVerifyLongPath(funToUniquePath(strFolder + "\\" + strName + ".eml")));
         }
     }
 }

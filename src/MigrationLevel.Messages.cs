@@ -92,14 +92,12 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// One node: its own messages (and with bSubtree those of its subfolders' nodes), the
-        /// free edition's byte cap on source files and the usage record of their bytes.
+        /// One node: its own messages (and with bSubtree those of its subfolders' nodes), run
+        /// by funToRunItems.
         /// </summary>
         void funToWalkNode(TreeNode trN, bool bSubtree, bool bFree, string strItem, Action<TreeNode, MailMessage> funToMessage)
         {
             FolderIdGetSet objGS2 = (FolderIdGetSet)trN.Tag;
-            labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = trN.FullPath));
-            labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, objGS2.Path)));
             try
             {
                 progressBar1.Invoke(new Action(() => progressBar1.Value = 0));
@@ -112,37 +110,8 @@ namespace RenbeRix
             {
                 string[] files = funToListNodeFiles(objGS2);
                 List<MailMessage> lstMM = files == null ? funToReadNodeMessages(objGS2, bFree) : null;
-                int iTotal = files != null ? files.Length : lstMM.Count;
-                long sizeSelected = 0;
-                progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
-                for (int i = 1; i <= iTotal && !m_bool; i++)
-                {
-                    try
-                    {
-                        if (files != null)
-                        {
-                            // Extract2's cap: tested before the file is counted.
-                            if (bFree && (sizeSelected + CForLaunchUp.m_UsedSizeFree) >= 268435456000)
-                                break;
-                            sizeSelected += new FileInfo(funToVerifyLongPath(files[i - 1])).Length;
-                        }
-                        try
-                        {
-                            progressBar1.Invoke(new Action(() => progressBar1.Value = i));
-                            label1.Invoke(new Action(() => label1.Text = strItem + " item No.- " + i.ToString() + " of " + iTotal.ToString()));
-                        }
-                        catch (Exception)
-                        {
-                        }
-                        funToMessage(trN, files != null ? funToLoadFileMessage(files[i - 1]) : lstMM[i - 1]);
-                    }
-                    catch (Exception ex)
-                    {
-                        funToWriteLogs(ex);
-                    }
-                }
-                if (sizeSelected > 0)
-                    funToStoreUsedSize(sizeSelected, bFree);
+                funToRunItems(objGS2.Path, strItem, files != null ? files.Length : lstMM.Count, files,
+                    i => funToMessage(trN, files != null ? funToLoadFileMessage(files[i]) : lstMM[i]));
             }
             catch (Exception ex)
             {
@@ -186,17 +155,7 @@ namespace RenbeRix
                 default:
                     return null;
             }
-            // Listed again in the extended-length form when the first listing throws, as
-            // Extract2 does.
-            string path11 = funToVerifyLongPath(objGS.Path);
-            try
-            {
-                return Directory.GetFiles(path11, searchPattern);
-            }
-            catch (Exception)
-            {
-                return Directory.GetFiles(funToReturnLongPathValid(path11), searchPattern);
-            }
+            return funToListFiles(objGS.Path, searchPattern);
         }
 
         MailMessage funToLoadFileMessage(string file)
@@ -244,7 +203,7 @@ namespace RenbeRix
         /// The usage record as Extract2 writes it: the free edition adds to m_UsedSizeFree ("v7"
         /// under HKLM), the licensed one to m_UsedSize ("v12" under HKLM and HKCU).
         /// </summary>
-        void funToStoreUsedSize(long size, bool bFree)
+        public void funToStoreUsedSize(long size, bool bFree)
         {
             try
             {
