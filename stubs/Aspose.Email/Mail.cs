@@ -44,7 +44,7 @@ namespace Aspose.Email
         public bool PreserveRtfContent { get; set; }
     }
 
-    public class MailMessage : IDisposable
+    public class MailMessage
     {
         public MailAddress From { get; set; }
         public MailAddressCollection To { get; } = new MailAddressCollection();
@@ -99,8 +99,6 @@ namespace Aspose.Email
             m.Body = b.ToMessageBody();
             m.WriteTo(path);
         }
-
-        public void Dispose() { }
     }
 }
 

@@ -53,15 +53,13 @@ namespace Aspose.Email.Mapi
         public int Duration { get; set; }
     }
 
-    public class MapiMessage : IMapiMessageItem, IDisposable
+    public class MapiMessage : IMapiMessageItem
     {
         public string MessageClass { get; set; } = "IPM.Note";
         public string Subject { get; set; } = "";
         public string Body { get; set; } = "";
         public string SenderName { get; set; } = "";
-        public string SenderEmailAddress { get; set; } = "";
         public string DisplayTo => Join(to);
-        public string DisplayCc => Join(cc);
         public DateTime DeliveryTime { get; set; } = DateTime.MinValue;
         public Mime.HeaderCollection Headers { get; set; } = new Mime.HeaderCollection();
         public string[] Categories { get; set; }
@@ -75,7 +73,6 @@ namespace Aspose.Email.Mapi
         {
             from = a;
             SenderName = a.DisplayName.Length > 0 ? a.DisplayName : a.Address;
-            SenderEmailAddress = a.Address;
         }
 
         static string Join(List<MailAddress> list) =>
@@ -186,7 +183,5 @@ namespace Aspose.Email.Mapi
                 return m;
             }
         }
-
-        public void Dispose() { }
     }
 }

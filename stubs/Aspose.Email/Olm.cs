@@ -14,33 +14,22 @@ namespace Aspose.Email.Storage.Olm
     public class OlmMessageInfo
     {
         public string EntryIdString { get; set; }
-        public string Subject { get; set; }
-        public DateTime Date { get; set; }
     }
 
     public class OlmFolder
     {
-        internal OlmStorage storage;
         internal readonly List<string> entries = new List<string>();
 
         public string Name { get; set; }
-        public string Path { get; set; }
         public List<OlmFolder> SubFolders { get; } = new List<OlmFolder>();
-        public bool HasSubFolders => SubFolders.Count > 0;
         public int MessageCount => entries.Count;
 
         public OlmFolder GetSubFolder(string name, bool ignoreCase) => OlmStorage.Find(SubFolders, name, ignoreCase);
 
         public IEnumerable<OlmMessageInfo> EnumerateMessages() => EnumerateMessages(0, entries.Count);
 
-        public IEnumerable<OlmMessageInfo> EnumerateMessages(int index, int count)
-        {
-            foreach (string e in entries.Skip(index).Take(count))
-            {
-                XElement x = storage.Email(e);
-                yield return new OlmMessageInfo { EntryIdString = e, Subject = OlmStorage.Text(x, "OPFMessageCopySubject"), Date = OlmStorage.Time(x) };
-            }
-        }
+        public IEnumerable<OlmMessageInfo> EnumerateMessages(int index, int count) =>
+            entries.Skip(index).Take(count).Select(e => new OlmMessageInfo { EntryIdString = e });
     }
 
     public class OlmStorage : IDisposable
@@ -69,7 +58,7 @@ namespace Aspose.Email.Storage.Olm
                     folder = Find(level, parts[k], false);
                     if (folder == null)
                     {
-                        folder = new OlmFolder { storage = s, Name = parts[k], Path = string.Join("\\", parts.Take(k + 1)) };
+                        folder = new OlmFolder { Name = parts[k] };
                         level.Add(folder);
                     }
                     level = folder.SubFolders;
@@ -93,9 +82,9 @@ namespace Aspose.Email.Storage.Olm
             }
         }
 
-        internal static string Text(XElement x, string name) => x.Element(name)?.Value ?? "";
+        static string Text(XElement x, string name) => x.Element(name)?.Value ?? "";
 
-        internal static DateTime Time(XElement x) =>
+        static DateTime Time(XElement x) =>
             DateTime.TryParseExact(Text(x, "OPFMessageCopySentTime"), "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture,
                 DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime d) ? d : DateTime.MinValue;
 

@@ -11,7 +11,6 @@ namespace Aspose.Email.Storage.Pst
     public class MessageInfo
     {
         public string EntryIdString { get; set; }
-        public string Subject { get; set; }
     }
 
     public class MessageInfoCollection : List<MessageInfo> { }
@@ -23,8 +22,6 @@ namespace Aspose.Email.Storage.Pst
         public string DisplayName { get; set; } = "";
         public string ContainerClass { get; set; } = "";
         public string EntryIdString { get; set; } = "";
-        public bool HasSubFolders => false;
-        public int ContentCount => 0;
         public FolderInfoCollection GetSubFolders() => new FolderInfoCollection();
         public MessageInfoCollection GetContents() => new MessageInfoCollection();
     }
