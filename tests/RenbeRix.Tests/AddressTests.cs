@@ -1,81 +1,17 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
-using Microsoft.Win32;
 using Xunit;
 
 namespace RenbeRix.Tests
 {
-    /// <summary>
-    /// What the address and export tests share: a clean usage record, tree nodes as Add File
-    /// makes them, and a button press answered as a user would.
-    /// </summary>
-    static class Jobs
-    {
-        public static string NewDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "rbx-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        public static void ResetUsage()
-        {
-            foreach (RegistryKey hive in new[] { Registry.LocalMachine, Registry.CurrentUser })
-                hive.DeleteSubKeyTree("SOFTWARE\\Microsoft\\RECC6BA-753A-7W6S-543H-MBOXPROECA90FDEVK0102F", false);
-            CForLaunchUp.m_UsedFiles.Clear();
-            CForLaunchUp.m_UsedFilesFree.Clear();
-            CForLaunchUp.m_UsedFilesNameFree.Clear();
-            CForLaunchUp.m_UsedSize = 0;
-            CForLaunchUp.m_UsedSizeFree = 0;
-        }
-
-        // A checked node; rootId is the root's path (the mbox file, the EML folder).
-        public static TreeNode Node(string type, string path, string rootId, params TreeNode[] children)
-        {
-            TreeNode node = new TreeNode(Path.GetFileName(path)) { StateImageIndex = 1, Tag = new FolderIdGetSet { Type = type, Path = path, RootID = rootId, Id = "" } };
-            node.Nodes.AddRange(children);
-            return node;
-        }
-
-        /// <summary>
-        /// Shows a main window with the roots, presses button, sets the dialog's destination and
-        /// clicks OK, waits for MigrationLevel's "Done" and closes it; returns its end label
-        /// (null when no run started).
-        /// </summary>
-        public static string Press(string button, string dest, params TreeNode[] roots)
-        {
-            Kernel_Email_Converter main = TestUi.MainWindow();
-            main.treeView1.Nodes.AddRange(roots);
-            string end = null;
-            TestUi.Run(() => TestUi.Call(main, button, null, EventArgs.Empty), form =>
-            {
-                if (form is DestinationDialog dialog)
-                {
-                    dialog.textBoxDestination.Text = dest;
-                    dialog.BeginInvoke(new Action(dialog.buttonOK.PerformClick));
-                    return true;
-                }
-                MigrationLevel run = form as MigrationLevel;
-                if (run == null || run.button1.Text != "Done")
-                    return false;
-                end = run.label1.Text;
-                run.Close();
-                return true;
-            }, main);
-            main.Close();
-            return end;
-        }
-    }
-
     public class AddressTests
     {
         [Fact]
         public void EmailButtonWritesEachAddressOnceIgnoringCase()
         {
-            Jobs.ResetUsage();
-            string dir = Jobs.NewDir(), dest = Jobs.NewDir();
+            TestUi.ResetUsage();
+            string dir = TestUi.NewDir(), dest = TestUi.NewDir();
             string mbox = Samples.Mbox(dir, "Inbox.mbox",
                 Samples.Message("Ann <ann@example.com>", "bob@example.com", "Carl <carl@example.com>", "one", "1", DateTime.Now),
                 Samples.Message("Ann <ann@example.com>", "Dora <dora@example.com>", "BOB@Example.com", "two", "2", DateTime.Now),
@@ -85,7 +21,11 @@ namespace RenbeRix.Tests
             string a = Samples.Eml(eml, "a.eml", Samples.Message("ANN@example.com", "fred@example.com", null, "four", "4", DateTime.Now));
             string b = Samples.Eml(sub, "b.eml", Samples.Message("gina@example.com", "Eve@Example.com", null, "five", "5", DateTime.Now));
 
-            string end = Jobs.Press("buttonEmail_Click", dest, Jobs.Node("MBOX File", mbox, mbox), Jobs.Node("EML Folder", eml, eml, Jobs.Node("EML Folder", sub, eml)));
+            Kernel_Email_Converter main = TestUi.MainWindow();
+            TestUi.Node(main.treeView1.Nodes, "MBOX File", mbox, mbox);
+            TestUi.Node(TestUi.Node(main.treeView1.Nodes, "EML Folder", eml, eml).Nodes, "EML Folder", sub, eml);
+            string end = TestUi.Press(main, "buttonEmail_Click", dest);
+            main.Close();
 
             Assert.Equal("Extraction Completed.", end);
             string[] lines = File.ReadAllLines(Path.Combine(dest, "EmailAddresses.csv"));

@@ -11,8 +11,8 @@ namespace RenbeRix.Tests
         [Fact]
         public void ExportButtonWritesEachMessageAsEmlInTheTreesFolders()
         {
-            Jobs.ResetUsage();
-            string dir = Jobs.NewDir(), dest = Jobs.NewDir();
+            TestUi.ResetUsage();
+            string dir = TestUi.NewDir(), dest = TestUi.NewDir();
             string mbox = Samples.Mbox(dir, "Inbox.mbox",
                 Samples.Message("Ann <ann@example.com>", "bob@example.com", null, "Same", "1", DateTime.Now, ("a.pdf", new byte[] { 1, 2 })),
                 Samples.Message("Ann <ann@example.com>", "bob@example.com", null, "Same", "2", DateTime.Now),
@@ -22,7 +22,11 @@ namespace RenbeRix.Tests
             Samples.Eml(eml, "a.eml", Samples.Message("carl@example.com", "bob@example.com", null, "", "4", DateTime.Now));
             Samples.Eml(sub, "b.eml", Samples.Message("dora@example.com", "bob@example.com", null, "five", "5", DateTime.Now));
 
-            string end = Jobs.Press("buttonExport_Click", dest, Jobs.Node("MBOX File", mbox, mbox), Jobs.Node("EML Folder", eml, eml, Jobs.Node("EML Folder", sub, eml)));
+            Kernel_Email_Converter main = TestUi.MainWindow();
+            TestUi.Node(main.treeView1.Nodes, "MBOX File", mbox, mbox);
+            TestUi.Node(TestUi.Node(main.treeView1.Nodes, "EML Folder", eml, eml).Nodes, "EML Folder", sub, eml);
+            string end = TestUi.Press(main, "buttonExport_Click", dest);
+            main.Close();
 
             Assert.Equal("Export Completed.", end);
             string Read(string path) => MimeMessage.Load(Path.Combine(dest, path)).Subject;

@@ -13,26 +13,12 @@ namespace RenbeRix.Tests
     /// </summary>
     public class LicenceTests
     {
-        const string Key = "SOFTWARE\\Microsoft\\RECC6BA-753A-7W6S-543H-MBOXPROECA90FDEVK0102F";
         const string FreeMessage = "The free version lets you export/extract data from 1 MBOX file up to 250 MB";
-        readonly string m_Dir = Path.Combine(Path.GetTempPath(), "licence-" + Guid.NewGuid().ToString("N"));
+        readonly string m_Dir = TestUi.NewDir();
 
         public LicenceTests()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(Key, false);
-            Registry.CurrentUser.DeleteSubKeyTree(Key, false);
-            CForLaunchUp.m_UsedFilesFree.Clear();
-            CForLaunchUp.m_UsedFilesNameFree.Clear();
-            CForLaunchUp.m_UsedSizeFree = 0;
-            Directory.CreateDirectory(m_Dir);
-        }
-
-        static TreeNode Add(TreeNodeCollection nodes, string type, string path, string rootId, int state)
-        {
-            TreeNode node = nodes.Add(Path.GetFileName(path));
-            node.Tag = new FolderIdGetSet { Type = type, Path = path, RootID = rootId };
-            node.StateImageIndex = state;
-            return node;
+            TestUi.ResetUsage();
         }
 
         // Presses a button; returns the name of the dialog it opened (closed at once), or null.
@@ -53,7 +39,7 @@ namespace RenbeRix.Tests
         public void EachButtonAsksForACheckedFolder()
         {
             Kernel_Email_Converter f = TestUi.MainWindow();
-            Add(f.treeView1.Nodes, "MBOX File", Mbox("a.mbox"), Path.Combine(m_Dir, "a.mbox"), 0);
+            TestUi.Node(f.treeView1.Nodes, "MBOX File", Mbox("a.mbox"), Path.Combine(m_Dir, "a.mbox"), 0);
             foreach (string button in new[] { "buttonEmail_Click", "buttonAttachment_Click", "buttonExport_Click" })
             {
                 Assert.Null(Press(f, button));
@@ -67,7 +53,7 @@ namespace RenbeRix.Tests
         {
             string a = Mbox("a.mbox"), b = Mbox("b.mbox");
             Kernel_Email_Converter f = TestUi.MainWindow();
-            TreeNode nodeA = Add(f.treeView1.Nodes, "MBOX File", a, a, 1);
+            TreeNode nodeA = TestUi.Node(f.treeView1.Nodes, "MBOX File", a, a, 1);
             Assert.Equal("ExtractAttachments", Press(f, "buttonAttachment_Click"));
             Assert.Empty(TestUi.Messages);
 
@@ -75,7 +61,7 @@ namespace RenbeRix.Tests
             using (MigrationLevel m = new MigrationLevel())
                 Assert.True(m.funToValidateLicenseFree(a, a));
             nodeA.StateImageIndex = 0;
-            Add(f.treeView1.Nodes, "MBOX File", b, b, 1);
+            TestUi.Node(f.treeView1.Nodes, "MBOX File", b, b, 1);
             Assert.Null(Press(f, "buttonEmail_Click"));
             Assert.StartsWith(FreeMessage, TestUi.Messages.Single());
             f.Close();
@@ -84,8 +70,8 @@ namespace RenbeRix.Tests
             CForLaunchUp.m_UsedFilesFree.Clear();
             CForLaunchUp.m_UsedFilesNameFree.Clear();
             f = TestUi.MainWindow();
-            nodeA = Add(f.treeView1.Nodes, "MBOX File", a, a, 0);
-            TreeNode nodeB = Add(f.treeView1.Nodes, "MBOX File", b, b, 1);
+            nodeA = TestUi.Node(f.treeView1.Nodes, "MBOX File", a, a, 0);
+            TreeNode nodeB = TestUi.Node(f.treeView1.Nodes, "MBOX File", b, b, 1);
             Assert.Null(Press(f, "buttonExport_Click"));
             Assert.StartsWith(FreeMessage, TestUi.Messages.Single());
             nodeA.StateImageIndex = 1;
@@ -105,10 +91,10 @@ namespace RenbeRix.Tests
             // Used so far: all but (size - 1) bytes of the 250 MB, so only both folders together
             // are too large.
             long left = size - 1;
-            Registry.LocalMachine.OpenSubKey(Key, true).SetValue("v7",
+            Registry.LocalMachine.OpenSubKey(TestUi.UsageKey, true).SetValue("v7",
                 AesOperation.Encrypt((262144000 - left).ToString(), (string)TestUi.Call(f, "funToIV"), (string)TestUi.Call(f, "funToAESKEY")));
-            TreeNode root = Add(f.treeView1.Nodes, "EML Folder", m_Dir, m_Dir, 1);
-            Add(root.Nodes, "EML Folder", sub, m_Dir, 1);
+            TreeNode root = TestUi.Node(f.treeView1.Nodes, "EML Folder", m_Dir, m_Dir, 1);
+            TestUi.Node(root.Nodes, "EML Folder", sub, m_Dir, 1);
             Assert.Null(Press(f, "buttonAttachment_Click"));
             Assert.StartsWith("Your current license allows you to process 1 MBOX file and EML files up to " + f.funToConvertSize(left) + ".",
                 TestUi.Messages.Single());

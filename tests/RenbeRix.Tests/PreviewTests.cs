@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using MimeKit;
 using Xunit;
 
@@ -10,34 +9,10 @@ namespace RenbeRix.Tests
 {
     public class PreviewTests
     {
-        const string UsageKey = "SOFTWARE\\Microsoft\\RECC6BA-753A-7W6S-543H-MBOXPROECA90FDEVK0102F";
         static readonly DateTime T = new DateTime(2024, 3, 5, 10, 0, 0, DateTimeKind.Utc);
-
-        static string NewDir(string sub = "")
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "rbx-prv-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(dir, sub));
-            return dir;
-        }
 
         static MimeMessage Msg(string from, string subject, params (string, byte[])[] attachments) =>
             Samples.Message(from, "Bob <bob@example.com>", "", subject, "Hello from " + subject, T, attachments);
-
-        // The usage record as the program creates it: nothing used.
-        static void ResetUsage()
-        {
-            Registry.LocalMachine.DeleteSubKeyTree(UsageKey, false);
-            Registry.CurrentUser.DeleteSubKeyTree(UsageKey, false);
-            string iv = TestUi.Field<string>(typeof(CForLaunchUp), "m_AesIV"), key = TestUi.Field<string>(typeof(CForLaunchUp), "m_AesKey");
-            using (RegistryKey rk = Registry.LocalMachine.CreateSubKey(UsageKey))
-                foreach (string v in new[] { "v5", "v6", "v7" })
-                    rk.SetValue(v, AesOperation.Encrypt("", iv, key));
-            CForLaunchUp.m_UsedFiles.Clear();
-            CForLaunchUp.m_UsedFilesFree.Clear();
-            CForLaunchUp.m_UsedFilesNameFree.Clear();
-            CForLaunchUp.m_UsedSize = 0;
-            CForLaunchUp.m_UsedSizeFree = 0;
-        }
 
         static Kernel_Email_Converter Window(params string[] files)
         {
@@ -58,7 +33,7 @@ namespace RenbeRix.Tests
         [Fact]
         public void ClickingARowShowsItsMessageInThePreview()
         {
-            string dir = NewDir("Mail");
+            string dir = TestUi.NewDir("Mail");
             string mbox = Samples.Mbox(dir, "in.mbox", Msg("Ann <ann@example.com>", "One"), Msg("Ben <ben@example.com>", "Two"));
             string eml = Samples.Eml(Path.Combine(dir, "Mail"), "c.eml", Msg("Cid <cid@example.com>", "Three"));
             string olm = Samples.Olm(Path.Combine(dir, "a.olm"), ("Inbox", Msg("Dee <dee@example.com>", "Four")));
@@ -87,8 +62,8 @@ namespace RenbeRix.Tests
         [Fact]
         public void SavingSelectedMessagesWritesEmlFilesAndRecordsTheUsage()
         {
-            ResetUsage();
-            string dir = NewDir("Mail"), outDir = NewDir();
+            TestUi.ResetUsage();
+            string dir = TestUi.NewDir("Mail"), outDir = TestUi.NewDir();
             string mbox = Samples.Mbox(dir, "in.mbox", Msg("Ann <ann@example.com>", "Q1/report", ("a.pdf", new byte[] { 1, 2 }), ("b.txt", new byte[] { 65 })),
                 Msg("Ben <ben@example.com>", "Skip"), Msg("Cid <cid@example.com>", "Q1/report", ("c.txt", new byte[] { 67 })));
             string eml = Samples.Eml(Path.Combine(dir, "Mail"), "d.eml", Msg("Dee <dee@example.com>", "Four"));
@@ -123,8 +98,8 @@ namespace RenbeRix.Tests
         [Fact]
         public void SavingFromASecondMboxIsRefusedOnceTheFreeFileIsUsed()
         {
-            ResetUsage();
-            string dir = NewDir(), outDir = NewDir();
+            TestUi.ResetUsage();
+            string dir = TestUi.NewDir(), outDir = TestUi.NewDir();
             string first = Path.GetFullPath(Samples.Mbox(dir, "first.mbox", Msg("Ann <ann@example.com>", "One")));
             string second = Samples.Mbox(dir, "second.mbox", Msg("Ben <ben@example.com>", "Two"));
             // An earlier run used the first mbox.

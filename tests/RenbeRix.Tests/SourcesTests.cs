@@ -8,17 +8,6 @@ namespace RenbeRix.Tests
 {
     public class SourcesTests
     {
-        static string NewDir(params string[] subs)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "rbx-src-" + Guid.NewGuid().ToString("N"));
-            foreach (string sub in subs.DefaultIfEmpty(""))
-                Directory.CreateDirectory(Path.Combine(dir, sub));
-            return dir;
-        }
-
-        static string[] Row(Kernel_Email_Converter f, int i) =>
-            Enumerable.Range(2, 3).Select(c => f.dataGridView1.Rows[i].Cells[c].Value?.ToString()).ToArray();
-
         static MimeKit.MimeMessage Msg(string from, string subject, DateTime date) =>
             Samples.Message(from, "bob@example.com", "", subject, "body of " + subject, date);
 
@@ -26,7 +15,7 @@ namespace RenbeRix.Tests
         public void AddedMboxAndEmlFolderListTheirOwnMessages()
         {
             DateTime t = new DateTime(2024, 3, 5, 10, 0, 0, DateTimeKind.Utc);
-            string dir = NewDir("Mail/Sub");
+            string dir = TestUi.NewDir("Mail/Sub");
             string mbox = Samples.Mbox(dir, "inbox.mbox", Msg("Ann <ann@example.com>", "One", t),
                 Msg("Ben <ben@example.com>", "Two", t.AddDays(1)), Msg("Cid <cid@example.com>", "Three", t.AddDays(2)));
             string top = Samples.Eml(Path.Combine(dir, "Mail"), "top.eml", Msg("Dee <dee@example.com>", "Top", t));
@@ -45,15 +34,15 @@ namespace RenbeRix.Tests
 
                 TestUi.Run(() => f.treeView1.SelectedNode = roots[0]);
                 Assert.Equal(3, f.dataGridView1.Rows.Count);
-                Assert.Equal(new[] { "Ann <ann@example.com>", "One", Day(0) }, Row(f, 0));
-                Assert.Equal(new[] { "Cid <cid@example.com>", "Three", Day(2) }, Row(f, 2));
+                Assert.Equal(new[] { "Ann <ann@example.com>", "One", Day(0) }, TestUi.Row(f, 0));
+                Assert.Equal(new[] { "Cid <cid@example.com>", "Three", Day(2) }, TestUi.Row(f, 2));
 
                 TestUi.Run(() => f.treeView1.SelectedNode = roots[1]);
-                Assert.Equal(new[] { "Dee", "Top", Day(0) }, Row(f, 0));
+                Assert.Equal(new[] { "Dee", "Top", Day(0) }, TestUi.Row(f, 0));
                 Assert.Single(f.dataGridView1.Rows.Cast<DataGridViewRow>());
 
                 TestUi.Run(() => f.treeView1.SelectedNode = roots[1].Nodes[0]);
-                Assert.Equal(new[] { "Eve", "Deep", Day(5) }, Row(f, 0));
+                Assert.Equal(new[] { "Eve", "Deep", Day(5) }, TestUi.Row(f, 0));
                 Assert.Single(f.dataGridView1.Rows.Cast<DataGridViewRow>());
                 Assert.Equal("EML Folder", Kernel_Email_Converter.m_ViewType);
                 Assert.Equal(Path.Combine(dir, "Mail"), f.m_ViewRootID);
@@ -67,7 +56,7 @@ namespace RenbeRix.Tests
         [Fact]
         public void CheckingAFolderChecksItsSubfoldersAndMarksItsParentMixed()
         {
-            string dir = NewDir("Mail/A/Deep", "Mail/B");
+            string dir = TestUi.NewDir("Mail/A/Deep", "Mail/B");
             string top = Samples.Eml(Path.Combine(dir, "Mail"), "top.eml", Msg("Dee <dee@example.com>", "Top", DateTime.UtcNow));
             Kernel_Email_Converter f = TestUi.MainWindow();
             try
