@@ -41,7 +41,7 @@ namespace RenbeRix.Tests
                 }
 
                 Assert.Equal(new[] { new[] { "Ann", "One", Day(0) }, new[] { "Ben", "Two", Day(1) } }, Rows(roots[0]));
-                Assert.Equal(new[] { new[] { "Cid", "Three", DateTime.Now.ToLongDateString() }, new[] { "Dee Doe", "Engineer", "Acme" },
+                Assert.Equal(new[] { new[] { "Cid", "Three", Day(0) }, new[] { "Dee Doe", "Engineer", "Acme" },
                     new[] { "Meeting", Day(2), Day(3) }, new[] { "Report", Day(4), Day(6) } }, Rows(roots[1]));
                 Assert.Empty(Rows(roots[2]));
 
