@@ -32,6 +32,8 @@ namespace RenbeRix
             checkBoxFilter.CheckedChanged += (s, e) => radioButtonInclude.Enabled = radioButtonExclude.Enabled = textBoxExtensions.Enabled = checkBoxFilter.Checked;
             Controls.Add(new Label { Text = "Extensions, e.g. pdf, .txt", Bounds = new Rectangle(230, 75, 238, 20) });
             Controls.AddRange(new Control[] { checkBoxFilter, radioButtonInclude, radioButtonExclude, textBoxExtensions, checkBoxLogReport });
+            buttonOK.Top = buttonCancel.Top = 150;
+            ClientSize = new Size(480, 190);
         }
 
         /// <summary>
