@@ -101,12 +101,29 @@ namespace RenbeRix.Tests
         public static string[] Row(Kernel_Email_Converter main, int row) =>
             Enumerable.Range(2, 3).Select(c => main.dataGridView1.Rows[row].Cells[c].Value?.ToString()).ToArray();
 
+        // What the usage key held under each hive (value name: data and kind; null where there
+        // was no key) when the record was first reset; put back when the test run ends.
+        private static Dictionary<RegistryKey, Dictionary<string, Tuple<object, RegistryValueKind>>> m_UsageBefore;
+
         /// <summary>
         /// Deletes the usage record (HKLM and HKCU) and clears CForLaunchUp's used lists and
-        /// sizes; the next main window creates the record empty, as at a first start.
+        /// sizes; the next main window creates the record empty, as at a first start. The first
+        /// call keeps the record as the machine had it, and the run's end puts it back.
         /// </summary>
         public static void ResetUsage()
         {
+            if (m_UsageBefore == null)
+            {
+                m_UsageBefore = new[] { Registry.LocalMachine, Registry.CurrentUser }.ToDictionary(hive => hive, hive =>
+                {
+                    using (RegistryKey key = hive.OpenSubKey(UsageKey))
+                        return key?.GetValueNames().ToDictionary(name => name, name => Tuple.Create(
+                            key.GetValue(name, null, RegistryValueOptions.DoNotExpandEnvironmentNames), key.GetValueKind(name)));
+                });
+                // The tests' AppDomain unloads at the run's end; without one, the process exits.
+                AppDomain.CurrentDomain.DomainUnload += (s, e) => RestoreUsage();
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => RestoreUsage();
+            }
             Registry.LocalMachine.DeleteSubKeyTree(UsageKey, false);
             Registry.CurrentUser.DeleteSubKeyTree(UsageKey, false);
             CForLaunchUp.m_UsedFiles.Clear();
@@ -114,6 +131,19 @@ namespace RenbeRix.Tests
             CForLaunchUp.m_UsedFilesNameFree.Clear();
             CForLaunchUp.m_UsedSize = 0;
             CForLaunchUp.m_UsedSizeFree = 0;
+        }
+
+        private static void RestoreUsage()
+        {
+            foreach (var hive in m_UsageBefore)
+            {
+                hive.Key.DeleteSubKeyTree(UsageKey, false);
+                if (hive.Value == null)
+                    continue;
+                using (RegistryKey key = hive.Key.CreateSubKey(UsageKey))
+                    foreach (var value in hive.Value)
+                        key.SetValue(value.Key, value.Value.Item1, value.Value.Item2);
+            }
         }
 
         /// <summary>
