@@ -353,18 +353,23 @@ namespace RenbeRix
                 {
                     try
                     {
-                        // The flag is set on the worker thread. A click that arrives before the
-                        // thread starts is therefore not blocked.
-                        m_instanceBool = true;
-                        Celldualclick();
-                        // The wait form belongs to the UI thread, so it is closed through Invoke.
-                        // If Celldualclick throws, the form is not closed and m_instanceBool stays
-                        // true.
-                        progressDialog.Invoke(new Action(() =>
+                        try
                         {
-                            progressDialog.Close();
-                        }));
-                        m_instanceBool = false;
+                            // The flag is set on the worker thread. A click that arrives before the
+                            // thread starts is therefore not blocked.
+                            m_instanceBool = true;
+                            Celldualclick();
+                        }
+                        finally
+                        {
+                            // The wait form belongs to the UI thread, so it is closed through
+                            // Invoke, and m_instanceBool is cleared, even when Celldualclick throws.
+                            progressDialog.Invoke(new Action(() =>
+                            {
+                                progressDialog.Close();
+                            }));
+                            m_instanceBool = false;
+                        }
                     }
                     catch (Exception)
                     {

@@ -449,7 +449,7 @@ namespace RenbeRix
                             imageList1.Images[5],
                             msg.SenderName,
                             msg.DeliveryTime.ToLocalTime().ToLongDateString(),
-                            msg.Categories != null ? (object)msg.Categories[0] : ' '
+                            msg.Categories != null && msg.Categories.Length > 0 ? (object)msg.Categories[0] : ' '
                         };
                     }
                     else
@@ -460,7 +460,7 @@ namespace RenbeRix
                             null,
                             msg.SenderName,
                             msg.DeliveryTime.ToLocalTime().ToLongDateString(),
-                            msg.Categories != null ? (object)msg.Categories[0] : ' '
+                            msg.Categories != null && msg.Categories.Length > 0 ? (object)msg.Categories[0] : ' '
                         };
                     }
                     dataGridView1.Invoke(new Action(() =>

@@ -179,6 +179,7 @@ namespace RenbeRix
                         // at this moment.
                         f.MaximumSize = this.Size;
                         f.ShowDialog();
+                        f.Dispose();
                     }
 
 
@@ -192,7 +193,8 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                MessageBox.Show(this, ex.Message, CForLaunchUp.m_Universal_Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -275,6 +277,7 @@ namespace RenbeRix
                         f.Owner = this;
                         f.MaximumSize = this.Size;
                         f.ShowDialog();
+                        f.Dispose();
                     }
                 }
                 else
@@ -285,6 +288,8 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                MessageBox.Show(this, ex.Message, CForLaunchUp.m_Universal_Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -502,6 +507,7 @@ namespace RenbeRix
                         f.Owner = this;
                         f.MaximumSize = this.Size;
                         f.ShowDialog();
+                        f.Dispose();
                     }
 
 
@@ -516,7 +522,8 @@ namespace RenbeRix
             }
             catch (Exception ex)
             {
-
+                WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");
+                MessageBox.Show(this, ex.Message, CForLaunchUp.m_Universal_Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

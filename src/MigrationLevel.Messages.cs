@@ -58,6 +58,8 @@ namespace RenbeRix
                         funToWalkNode(trN, bSubtree, bFree, strItem, funToMessage);
                     }
                 }
+                if (m_PS != null)
+                    m_PS.Dispose();
                 m_PS = null;
                 if (funToFinish != null)
                     funToFinish();
@@ -80,6 +82,10 @@ namespace RenbeRix
             }
             try
             {
+                if (m_PS != null)
+                    m_PS.Dispose();
+                if (m_OLM != null)
+                    m_OLM.Dispose();
                 button2.Invoke(new Action(() => button2.Enabled = true));
                 if (m_LMkey != null)
                     m_LMkey.Close();
@@ -178,6 +184,8 @@ namespace RenbeRix
             }
             else if (objGS.Type == "OLM")
             {
+                if (m_OLM != null)
+                    m_OLM.Dispose();
                 m_OLM = OlmStorage.FromFile(objGS.Path);
                 OlmFolder olmFolder = null;
                 foreach (string strr in objGS.RootID.Substring(0, objGS.RootID.Length - 1).Split('\\'))

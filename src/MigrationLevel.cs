@@ -1593,7 +1593,11 @@ namespace RenbeRix
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = 0));
 
                                     // Each OLM node opens the file again from objGS2.Path into
-                                    // m_OLM.
+                                    // m_OLM, closing the one the previous node opened.
+                                    if (m_OLM != null)
+                                    {
+                                        m_OLM.Dispose();
+                                    }
                                     m_OLM = OlmStorage.FromFile(objGS2.Path);
                                     OlmFolder olmFolder = null;
 
@@ -3025,7 +3029,11 @@ namespace RenbeRix
                     }
                 }
 
-                // The reference to the store is dropped once all roots are done.
+                // The store is closed and its reference dropped once all roots are done.
+                if (m_PS != null)
+                {
+                    m_PS.Dispose();
+                }
                 m_PS = null;
                 // button1 becomes "Done" after both a finished and an aborted run; only the label
                 // text differs.
@@ -3107,10 +3115,19 @@ namespace RenbeRix
                 }
             }
             // Runs after success, abort or failure alike. button2 is enabled again only when
-            // m_Choosed is "Attachment". m_LMkey and m_CUkey are closed here, so a later usage
-            // write needs them opened again. Errors while closing are ignored.
+            // m_Choosed is "Attachment". The open PST and OLM stores, m_LMkey and m_CUkey are
+            // closed here, so a later usage write needs them opened again. Errors while closing
+            // are ignored.
             try
             {
+                if (m_PS != null)
+                {
+                    m_PS.Dispose();
+                }
+                if (m_OLM != null)
+                {
+                    m_OLM.Dispose();
+                }
                 if (Kernel_Email_Converter.m_Choosed == "Attachment")
                 {
                     button2.Invoke(new Action(() => button2.Enabled = true));

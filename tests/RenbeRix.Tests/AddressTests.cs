@@ -20,10 +20,13 @@ namespace RenbeRix.Tests
             string sub = Directory.CreateDirectory(Path.Combine(eml, "Sub")).FullName;
             string a = Samples.Eml(eml, "a.eml", Samples.Message("ANN@example.com", "fred@example.com", null, "four", "4", DateTime.Now));
             string b = Samples.Eml(sub, "b.eml", Samples.Message("gina@example.com", "Eve@Example.com", null, "five", "5", DateTime.Now));
+            string olm = Samples.Olm(Path.Combine(dir, "a.olm"), ("Inbox", Samples.Message("Ann <ann@example.com>", "bob@example.com", null, "six", "6", DateTime.Now)),
+                ("Inbox/Sub", Samples.Message("gina@example.com", "fred@example.com", null, "seven", "7", DateTime.Now)));
 
             Kernel_Email_Converter main = TestUi.MainWindow();
             TestUi.Node(main.treeView1.Nodes, "MBOX File", mbox, mbox);
             TestUi.Node(TestUi.Node(main.treeView1.Nodes, "EML Folder", eml, eml).Nodes, "EML Folder", sub, eml);
+            TestUi.Node(TestUi.Node(main.treeView1.Nodes, "OLM", olm, "Inbox\\", text: "Inbox").Nodes, "OLM", olm, "Inbox\\Sub\\", text: "Sub");
             string end = TestUi.Press(main, "buttonEmail_Click", dest);
             main.Close();
 
@@ -36,6 +39,8 @@ namespace RenbeRix.Tests
             // The usage record as Extract2 keeps it: the mbox takes the free file, the EML files count bytes.
             Assert.Equal(new[] { mbox }, CForLaunchUp.m_UsedFilesFree);
             Assert.Equal(new FileInfo(a).Length + new FileInfo(b).Length, CForLaunchUp.m_UsedSizeFree);
+            // The run closes the OLM file that each folder opened.
+            Assert.True(TestUi.Released(olm));
         }
     }
 }

@@ -95,6 +95,8 @@ namespace RenbeRix.Tests
             TestUi.Node(window.treeView1.Nodes, "OLM", olm, "Sent\\", 0, "Sent");
 
             Assert.Equal(new[] { "Inbox/Sub/b.txt", "Inbox/a.pdf" }, TestUi.Extract(window, dest));
+            // The run closes the OLM file that each folder opened.
+            Assert.True(TestUi.Released(olm));
         }
     }
 }

@@ -86,6 +86,24 @@ namespace RenbeRix.Tests
         }
 
         /// <summary>
+        /// True once no handle of this process holds path (Mono refuses an exclusive open while
+        /// one does), pumping the messages that a finishing run's worker waits on; at most 5 s.
+        /// </summary>
+        public static bool Released(string path) => System.Threading.SpinWait.SpinUntil(() =>
+        {
+            Application.DoEvents();
+            try
+            {
+                File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }, 5000);
+
+        /// <summary>
         /// Shows a new main window, as the program's start does.
         /// </summary>
         public static Kernel_Email_Converter MainWindow()
