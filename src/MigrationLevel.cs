@@ -3115,9 +3115,9 @@ namespace RenbeRix
                 }
             }
             // Runs after success, abort or failure alike. button2 is enabled again only when
-            // m_Choosed is "Attachment". The open PST and OLM stores, m_LMkey and m_CUkey are
-            // closed here, so a later usage write needs them opened again. Errors while closing
-            // are ignored.
+            // m_Choosed is "Attachment". The open PST and OLM stores are closed here, and so are
+            // m_LMkey and m_CUkey, so a later usage write needs the keys opened again. Errors
+            // while closing are ignored.
             try
             {
                 if (m_PS != null)
