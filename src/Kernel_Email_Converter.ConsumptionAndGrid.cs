@@ -332,10 +332,10 @@ namespace RenbeRix
 
             try
             {
-                m_allbases = e;
+                m_ClickedCell = e;
                 // A load is already running. The click is dropped rather than queued, although
-                // m_allbases has already been overwritten above.
-                if (m_instanceBool)
+                // m_ClickedCell has already been overwritten above.
+                if (m_bLoading)
                 {
                     return;
                 }
@@ -349,7 +349,7 @@ namespace RenbeRix
                 }
                 WaitForm progressDialog = new WaitForm(5);
 
-                Thread Process = new Thread(delegate ()
+                Thread loadThread = new Thread(delegate ()
                 {
                     try
                     {
@@ -357,18 +357,19 @@ namespace RenbeRix
                         {
                             // The flag is set on the worker thread. A click that arrives before the
                             // thread starts is therefore not blocked.
-                            m_instanceBool = true;
-                            Celldualclick();
+                            m_bLoading = true;
+                            funToPreviewClickedRow();
                         }
                         finally
                         {
                             // The wait form belongs to the UI thread, so it is closed through
-                            // Invoke, and m_instanceBool is cleared, even when Celldualclick throws.
+                            // Invoke, and m_bLoading is cleared, even when funToPreviewClickedRow
+                            // throws.
                             progressDialog.Invoke(new Action(() =>
                             {
                                 progressDialog.Close();
                             }));
-                            m_instanceBool = false;
+                            m_bLoading = false;
                         }
                     }
                     catch (Exception)
@@ -376,7 +377,7 @@ namespace RenbeRix
 
                     }
                 });
-                Process.Start();
+                loadThread.Start();
                 // ShowDialog blocks here until the worker closes the form. The thread is started
                 // first so that it runs while the dialog is up.
                 progressDialog.ShowDialog(); // show the progress indicator modally, preventing the user interacting with the rest of the program

@@ -21,8 +21,8 @@ namespace RenbeRix
         public string m_ViewRootID = "";
         public string m_ViewFile = "";
         public PersonalStorage m_PS;
-        public DataGridViewCellEventArgs m_allbases;
-        public bool m_instanceBool = false;
+        public DataGridViewCellEventArgs m_ClickedCell;
+        public bool m_bLoading = false;
 
         private MenuStrip menuStrip1;
         private ToolStripMenuItem addFileToolStripMenuItemAddFile;

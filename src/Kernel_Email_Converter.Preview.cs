@@ -14,12 +14,12 @@ namespace RenbeRix
         /// Shows the clicked row's message (From, To, Subject, Date and the text body) in the
         /// preview pane. Runs on the worker of dataGridView1_CellClick, so it must not throw.
         /// </summary>
-        void Celldualclick()
+        void funToPreviewClickedRow()
         {
             try
             {
                 object tag = null;
-                dataGridView1.Invoke(new Action(() => tag = dataGridView1.Rows[m_allbases.RowIndex].Tag));
+                dataGridView1.Invoke(new Action(() => tag = dataGridView1.Rows[m_ClickedCell.RowIndex].Tag));
                 MailMessage mail = funToReturnRowMessage(tag);
                 string text = "From: " + mail.From + "\r\nTo: " + mail.To + "\r\nSubject: " + mail.Subject
                     + "\r\nDate: " + mail.Date.ToLocalTime().ToString() + "\r\n\r\n" + mail.Body.Replace("\r\n", "\n").Replace("\n", "\r\n");
@@ -69,7 +69,7 @@ namespace RenbeRix
         /// <summary>
         /// Saves each selected row's message as "&lt;subject&gt;.eml" in the folder (a taken name
         /// gets " (1)", " (2)"...), unless the licence check stops it. Usage is recorded as
-        /// Extract2 records it: an mbox or PST view uses up its source file, a file view adds
+        /// ExtractAttachment records it: an mbox or PST view uses up its source file, a file view adds
         /// the bytes of the files it saved from (what funToVerifyLicenseConsumptionSelected
         /// measures).
         /// </summary>

@@ -118,7 +118,8 @@ namespace RenbeRix
             return node;
         }
 
-        // RootID holds the folder names joined by '\' and ending in '\', as Extract2 walks it.
+        // RootID holds the folder names joined by '\' and ending in '\', as ExtractAttachment
+        // walks it.
         TreeNode funToAddOlmNode(OlmFolder folder, string path, string parentId)
         {
             string rootId = parentId + folder.Name + "\\";

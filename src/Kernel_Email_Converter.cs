@@ -559,7 +559,7 @@ namespace RenbeRix
         /// 1073741824 + 1572864 + 5 gives "1 GB 1 MB 512 KB 5 Bytes". Sizes above a terabyte stay
         /// in GB.
         /// </summary>
-        public string funToConvertSize1(long bytes)
+        public string funToConvertSizeParts(long bytes)
         {
             long KB = 1024;
             long MB = 1024 * KB;

@@ -94,7 +94,7 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// The extended-length form of a path, as Extract2's listing fallback builds it:
+        /// The extended-length form of a path, as ExtractAttachment's listing fallback builds it:
         /// "\\server\share\x" gives "\\?\UNC\server\share\x", "C:\x" gives "\\?\C:\x"; a
         /// path that already starts with "\\?\" (or has neither form) is returned as it is.
         /// </summary>
@@ -177,7 +177,7 @@ namespace RenbeRix
             }
             foreach (TreeNode trSub in node.Nodes)
             {
-                if (m_bool)
+                if (m_bAbort)
                     break;
                 ExtractRecursivePST(trSub, ((FolderIdGetSet)trSub.Tag).Id, path);
             }
@@ -199,9 +199,9 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// An MBOX file, as Extract2's "MBOX File" block reads it (its licence check stays with
-        /// the caller): into m_MainPath\(node FullPath without ':')\(text after the file name's
-        /// last '.'), no bytes counted and no cap.
+        /// An MBOX file, as ExtractAttachment's "MBOX File" block reads it (its licence check stays
+        /// with the caller): into m_MainPath\(node FullPath without ':')\(text after the file
+        /// name's last '.'), no bytes counted and no cap.
         /// </summary>
         void ExportMBOXFolder(TreeNode node, string id, string path)
         {
@@ -253,7 +253,7 @@ namespace RenbeRix
             funToExportFiles(node, path, searchPattern, load);
             foreach (TreeNode trSub in node.Nodes)
             {
-                if (m_bool)
+                if (m_bAbort)
                     break;
                 funToExportRecursive(trSub, ((FolderIdGetSet)trSub.Tag).Path, searchPattern, load);
             }
@@ -275,7 +275,7 @@ namespace RenbeRix
 
         /// <summary>
         /// The files in a folder that match searchPattern, listed again in the extended-length
-        /// form when the first listing throws, as Extract2 does.
+        /// form when the first listing throws, as ExtractAttachment does.
         /// </summary>
         string[] funToListFiles(string path, string searchPattern)
         {
@@ -291,9 +291,9 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// Runs one folder's iTotal items as Extract2's blocks do: the label shows strSource, the
-        /// bar and "(strItem) item No.- i of n" follow the items, m_bool stops the loop, and a
-        /// failed item is logged and skipped. When the items are files, their bytes are counted
+        /// Runs one folder's iTotal items as ExtractAttachment's blocks do: the label shows
+        /// strSource, the bar and "(strItem) item No.- i of n" follow the items, m_bAbort stops the
+        /// loop, and a failed item is logged and skipped. When the items are files, their bytes are counted
         /// before each is read: free or expired copies stop once the bytes counted plus
         /// CForLaunchUp.m_UsedSizeFree reach 250 GB, and the bytes go to the usage record after
         /// the loop.
@@ -316,7 +316,7 @@ namespace RenbeRix
             {
                 try
                 {
-                    if (m_bool)
+                    if (m_bAbort)
                         break;
                     if (files != null)
                     {
@@ -345,7 +345,7 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// Saves one message's attachments into path22 with Extract2's rules: unnamed ones and
+        /// Saves one message's attachments into path22 with ExtractAttachment's rules: unnamed ones and
         /// ones without content are skipped; with m_BoolFilter on, include mode saves only the
         /// extensions in m_ExtFilter and exclude mode only the others; invalid name characters
         /// become '_'; a taken name gets " (n)". A failed attachment is logged and skipped.
@@ -372,7 +372,7 @@ namespace RenbeRix
             }
         }
 
-        // The log pair of Extract2's catches: WriteLog always, WriteLogOuter when chosen.
+        // The log pair of ExtractAttachment's catches: WriteLog always, WriteLogOuter when chosen.
         void funToWriteLogs(Exception ex)
         {
             WriteLog(DateTime.Now.ToString() + "___" + ex.Message + "\n" + ex.StackTrace + "\n______________________________________\n\n\n");

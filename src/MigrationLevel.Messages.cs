@@ -14,8 +14,8 @@ namespace RenbeRix
     {
         /// <summary>
         /// The walk shared by the address and export runs: the roots of
-        /// Kernel_Email_Converter.m_ListRoot with Extract2's licence checks, node lists, caps,
-        /// usage record, progress and Stop. funToMessage gets every message with the tree node
+        /// Kernel_Email_Converter.m_ListRoot with ExtractAttachment's licence checks, node lists,
+        /// caps, usage record, progress and Stop. funToMessage gets every message with the tree node
         /// that holds it; funToFinish (may be null) runs after the walk, before the window shows
         /// the end. strRun and strItem name the run in the labels ("Extraction", "Extracting").
         /// </summary>
@@ -24,12 +24,12 @@ namespace RenbeRix
             try
             {
                 progressBar1.Invoke(new Action(() => progressBar1.Minimum = 0));
-                m_bool = false;
+                m_bAbort = false;
                 bool bFree = CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion;
                 Func<string, string, bool> funToValidate = bFree ? (Func<string, string, bool>)funToValidateLicenseFree : funToValidateLicense;
                 foreach (TreeNode tr in Kernel_Email_Converter.m_ListRoot)
                 {
-                    if (m_bool)
+                    if (m_bAbort)
                         break;
                     FolderIdGetSet objGS = (FolderIdGetSet)tr.Tag;
                     if (objGS.Type == "Outlook" && !funToValidate(objGS.RootID, objGS.RootID))
@@ -37,9 +37,9 @@ namespace RenbeRix
                     if (objGS.Type == "OST/PST" && !funToValidate(objGS.RootID, objGS.Path))
                         continue;
 
-                    // Extract2's node list: a checked root alone (with its checked subfolders for
-                    // the types whose handler reads only its own folder), a mixed root with its
-                    // checked nodes, else only the checked nodes below it.
+                    // ExtractAttachment's node list: a checked root alone (with its checked
+                    // subfolders for the types whose handler reads only its own folder), a mixed
+                    // root with its checked nodes, else only the checked nodes below it.
                     List<TreeNode> lstNode = new List<TreeNode>();
                     if (tr.StateImageIndex == 1 || tr.StateImageIndex == 2)
                         lstNode.Add(tr);
@@ -48,7 +48,7 @@ namespace RenbeRix
 
                     foreach (TreeNode trN in lstNode)
                     {
-                        if (m_bool)
+                        if (m_bAbort)
                             break;
                         FolderIdGetSet objGS2 = (FolderIdGetSet)trN.Tag;
                         if (objGS2.Type == "MBOX File" && !funToValidate(objGS2.RootID, objGS2.RootID))
@@ -64,7 +64,7 @@ namespace RenbeRix
                 if (funToFinish != null)
                     funToFinish();
 
-                label1.Invoke(new Action(() => label1.Text = m_bool ? "Data " + strRun.ToLower() + " aborted by the user." : strRun + " Completed."));
+                label1.Invoke(new Action(() => label1.Text = m_bAbort ? "Data " + strRun.ToLower() + " aborted by the user." : strRun + " Completed."));
                 button1.Invoke(new Action(() => button1.Text = "Done"));
                 if (progressBar1.Maximum == 0)
                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = 1));
@@ -127,7 +127,7 @@ namespace RenbeRix
             {
                 foreach (TreeNode child in trN.Nodes)
                 {
-                    if (m_bool)
+                    if (m_bAbort)
                         break;
                     funToWalkNode(child, true, bFree, strItem, funToMessage);
                 }
@@ -173,7 +173,7 @@ namespace RenbeRix
 
         /// <summary>
         /// The messages of an mbox file, an OLM folder (the free edition takes 10 a folder, as
-        /// Extract2 does) or a PST folder.
+        /// ExtractAttachment does) or a PST folder.
         /// </summary>
         List<MailMessage> funToReadNodeMessages(FolderIdGetSet objGS, bool bFree)
         {
@@ -208,8 +208,8 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// The usage record as Extract2 writes it: the free edition adds to m_UsedSizeFree ("v7"
-        /// under HKLM), the licensed one to m_UsedSize ("v12" under HKLM and HKCU).
+        /// The usage record as ExtractAttachment writes it: the free edition adds to m_UsedSizeFree
+        /// ("v7" under HKLM), the licensed one to m_UsedSize ("v12" under HKLM and HKCU).
         /// </summary>
         public void funToStoreUsedSize(long size, bool bFree)
         {

@@ -21,9 +21,9 @@ namespace RenbeRix
         /// Extracts attachments for every node chosen under the roots in
         /// Kernel_Email_Converter.m_ListRoot into folders under Kernel_Email_Converter.m_MainPath.
         /// Every control update goes through Invoke, so the method can run off the UI thread.
-        /// m_bool is the abort flag; it is read before each root, each node and each item.
+        /// m_bAbort is the abort flag; it is read before each root, each node and each item.
         /// </summary>
-        public void Extract2()
+        public void ExtractAttachment()
         {
             try
             {
@@ -33,10 +33,10 @@ namespace RenbeRix
 
                 // Cleared at the start so an abort left over from an earlier run does not stop
                 // this one at once.
-                m_bool = false;
+                m_bAbort = false;
                 foreach (TreeNode tr in Kernel_Email_Converter.m_ListRoot)
                 {
-                    if (m_bool)
+                    if (m_bAbort)
                         break;
                     // Every root's Tag must be a FolderIdGetSet. Any other type throws
                     // InvalidCastException here, and the outermost catch then ends the whole run.
@@ -118,7 +118,7 @@ namespace RenbeRix
                     foreach (TreeNode trN in lstNode)
                     {
                         {
-                            if (m_bool)
+                            if (m_bAbort)
                                 break;
 
                             // The label first shows the node's tree path. Most handlers below
@@ -232,7 +232,7 @@ namespace RenbeRix
                                             // funToVerifyLongPath. break leaves the file loop, and
                                             // the usage step below still stores the bytes counted
                                             // so far.
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
 
                                             // The cap is tested before the current file is
@@ -655,7 +655,7 @@ namespace RenbeRix
                                         try
                                         {
                                             string tempLPF = funToVerifyLongPath(file);
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
 
                                             if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -899,7 +899,7 @@ namespace RenbeRix
                                         try
                                         {
                                             string tempLPF1 = funToVerifyLongPath(file);
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
 
                                             if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -1138,7 +1138,7 @@ namespace RenbeRix
                                         try
                                         {
                                             string tempLPF1 = funToVerifyLongPath(file);
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
 
                                             if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -1378,7 +1378,7 @@ namespace RenbeRix
                                         try
                                         {
                                             string tempLPF1 = funToVerifyLongPath(file);
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
 
                                             if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -1660,7 +1660,7 @@ namespace RenbeRix
                                     {
                                         for (int ifor = 0; ifor < iTotal; ifor++)
                                         {
-                                            if (m_bool)
+                                            if (m_bAbort)
                                                 break;
                                             try
                                             {
@@ -1863,7 +1863,7 @@ namespace RenbeRix
                                         {
                                             try
                                             {
-                                                if (m_bool)
+                                                if (m_bAbort)
                                                     break;
 
                                                 try
@@ -2067,7 +2067,7 @@ namespace RenbeRix
                                     try
                                     {
                                         string tempLPF = funToVerifyLongPath(file);
-                                        if (m_bool)
+                                        if (m_bAbort)
                                             break;
 
                                         if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -2307,7 +2307,7 @@ namespace RenbeRix
                                     try
                                     {
                                         string tempLPF1 = funToVerifyLongPath(file);
-                                        if (m_bool)
+                                        if (m_bAbort)
                                             break;
 
                                         if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -2545,7 +2545,7 @@ namespace RenbeRix
                                     try
                                     {
                                         string tempLPF1 = funToVerifyLongPath(file);
-                                        if (m_bool)
+                                        if (m_bAbort)
                                             break;
 
                                         if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -2782,7 +2782,7 @@ namespace RenbeRix
                                     try
                                     {
                                         string tempLPF1 = funToVerifyLongPath(file);
-                                        if (m_bool)
+                                        if (m_bAbort)
                                             break;
 
                                         if (CForLaunchUp.m_bFreeVersion || CForLaunchUp.m_bExpiredVersion)
@@ -3037,7 +3037,7 @@ namespace RenbeRix
                 m_PS = null;
                 // button1 becomes "Done" after both a finished and an aborted run; only the label
                 // text differs.
-                if (m_bool)
+                if (m_bAbort)
                 {
                     label1.Invoke(new Action(() => label1.Text = "Data extraction aborted by the user."));
                     button1.Invoke(new Action(() => button1.Text = "Done"));

@@ -36,7 +36,8 @@ namespace RenbeRix.Tests
             Assert.Equal(new[] { "ann", "bob", "carl", "dora", "eve", "fred", "gina" },
                 lines.Skip(1).Select(l => l.Split(',')[1].Trim('"').Split('@')[0].ToLower()).OrderBy(a => a));
             Assert.Contains("\"Carl\",\"carl@example.com\"", lines);
-            // The usage record as Extract2 keeps it: the mbox takes the free file, the EML files count bytes.
+            // The usage record as ExtractAttachment keeps it: the mbox takes the free file, the EML
+            // files count bytes.
             Assert.Equal(new[] { mbox }, CForLaunchUp.m_UsedFilesFree);
             Assert.Equal(new FileInfo(a).Length + new FileInfo(b).Length, CForLaunchUp.m_UsedSizeFree);
             // The run closes the OLM file that each folder opened.

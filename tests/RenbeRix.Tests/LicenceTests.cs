@@ -57,7 +57,7 @@ namespace RenbeRix.Tests
             Assert.Equal("ExtractAttachments", Press(f, "buttonAttachment_Click"));
             Assert.Empty(TestUi.Messages);
 
-            // What Extract2 does with the checked mbox.
+            // What ExtractAttachment does with the checked mbox.
             using (MigrationLevel m = new MigrationLevel())
                 Assert.True(m.funToValidateLicenseFree(a, a));
             nodeA.StateImageIndex = 0;
