@@ -14,7 +14,7 @@ namespace RenbeRix
         /// </summary>
         public int funToReturnImageType(object item, string type)
         {
-            int m_ViewTypeN = 0;
+            int imageIndex = 0;
             try
             {
                 if (type == "pst")
@@ -24,12 +24,12 @@ namespace RenbeRix
                     // 10 as the fallback instead of the 8 used for typed mail folders.
                     if (folder.ContainerClass == "")
                     {
-                        if (folder.DisplayName == "Deleted Items") { m_ViewTypeN = 7; }
-                        else if (folder.DisplayName == "Inbox") { m_ViewTypeN = 15; }
-                        else if (folder.DisplayName == "Outbox") { m_ViewTypeN = 19; }
-                        else if (folder.DisplayName == "Sent Items") { m_ViewTypeN = 17; }
-                        else if (folder.DisplayName == "Junk E-mail") { m_ViewTypeN = 18; }
-                        else { m_ViewTypeN = 10; }
+                        if (folder.DisplayName == "Deleted Items") { imageIndex = 7; }
+                        else if (folder.DisplayName == "Inbox") { imageIndex = 15; }
+                        else if (folder.DisplayName == "Outbox") { imageIndex = 19; }
+                        else if (folder.DisplayName == "Sent Items") { imageIndex = 17; }
+                        else if (folder.DisplayName == "Junk E-mail") { imageIndex = 18; }
+                        else { imageIndex = 10; }
                     }
                     else
                     {
@@ -43,26 +43,26 @@ namespace RenbeRix
                         {
                             // Drafts gets its own image only when the folder has a mail class; an
                             // untyped folder named "Drafts" falls to 10.
-                            if (folder.DisplayName == "Drafts") { m_ViewTypeN = 14; }
-                            else if (folder.DisplayName == "Deleted Items") { m_ViewTypeN = 7; }
-                            else if (folder.DisplayName == "Inbox") { m_ViewTypeN = 15; }
-                            else if (folder.DisplayName == "Outbox") { m_ViewTypeN = 19; }
-                            else if (folder.DisplayName == "Sent Items") { m_ViewTypeN = 17; }
-                            else if (folder.DisplayName == "Junk E-mail") { m_ViewTypeN = 18; }
-                            else { m_ViewTypeN = 8; }
+                            if (folder.DisplayName == "Drafts") { imageIndex = 14; }
+                            else if (folder.DisplayName == "Deleted Items") { imageIndex = 7; }
+                            else if (folder.DisplayName == "Inbox") { imageIndex = 15; }
+                            else if (folder.DisplayName == "Outbox") { imageIndex = 19; }
+                            else if (folder.DisplayName == "Sent Items") { imageIndex = 17; }
+                            else if (folder.DisplayName == "Junk E-mail") { imageIndex = 18; }
+                            else { imageIndex = 8; }
                         }
-                        else if (tempStr.Contains("IPF.CONTACT")) { m_ViewTypeN = 6; }
-                        else if (tempStr.Contains("IPF.APPOINTMENT")) { m_ViewTypeN = 5; }
-                        else if (tempStr.Contains("IPF.TASK")) { m_ViewTypeN = 12; }
-                        else if (tempStr.Contains("IPF.JOURNAL")) { m_ViewTypeN = 11; }
+                        else if (tempStr.Contains("IPF.CONTACT")) { imageIndex = 6; }
+                        else if (tempStr.Contains("IPF.APPOINTMENT")) { imageIndex = 5; }
+                        else if (tempStr.Contains("IPF.TASK")) { imageIndex = 12; }
+                        else if (tempStr.Contains("IPF.JOURNAL")) { imageIndex = 11; }
                         else if (tempStr.Contains("IPF.STICKYNOTE"))
                         {
                             // Both branches give 16, so every sticky-note folder shares one image
                             // whatever its name.
-                            if (folder.DisplayName == "Notes") { m_ViewTypeN = 16; }
-                            else { m_ViewTypeN = 16; }
+                            if (folder.DisplayName == "Notes") { imageIndex = 16; }
+                            else { imageIndex = 16; }
                         }
-                        else { m_ViewTypeN = 10; }
+                        else { imageIndex = 10; }
                     }
                 }
             }
@@ -71,7 +71,7 @@ namespace RenbeRix
             }
             // Any exception leaves the value at 0, which callers cannot tell apart from a real
             // index 0.
-            return m_ViewTypeN;
+            return imageIndex;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace RenbeRix
         /// </summary>
         public int funToReturnImageTypeHelpOut(string strFolderType, string fName)
         {
-            int m_ViewTypeN = 0;
+            int imageIndex = 0;
             try
             {
                 // Matching is case-sensitive here, so the caller must pass an upper-cased class;
@@ -90,26 +90,26 @@ namespace RenbeRix
                 {
                     // Both the PST-style names and short names such as "Sent", "Trash" and "spam"
                     // are recognised, so folders from other mailbox formats get the same images.
-                    if (fName == "Sent" || fName == "Sent Items") { m_ViewTypeN = 17; }
-                    else if (fName == "Trash" || fName == "Deleted Items") { m_ViewTypeN = 7; }
-                    else if (fName == "spam" || fName == "Junk E-mail") { m_ViewTypeN = 18; }
-                    else if (fName == "Drafts") { m_ViewTypeN = 14; }
-                    else if (fName == "Inbox") { m_ViewTypeN = 15; }
-                    else if (fName == "Outbox") { m_ViewTypeN = 19; }
-                    else { m_ViewTypeN = 8; }
+                    if (fName == "Sent" || fName == "Sent Items") { imageIndex = 17; }
+                    else if (fName == "Trash" || fName == "Deleted Items") { imageIndex = 7; }
+                    else if (fName == "spam" || fName == "Junk E-mail") { imageIndex = 18; }
+                    else if (fName == "Drafts") { imageIndex = 14; }
+                    else if (fName == "Inbox") { imageIndex = 15; }
+                    else if (fName == "Outbox") { imageIndex = 19; }
+                    else { imageIndex = 8; }
                 }
-                else if (strFolderType.Contains("IPF.CONTACT") || strFolderType.Contains("IPM.CONTACT")) { m_ViewTypeN = 6; }
-                else if (strFolderType.Contains("IPF.APPOINTMENT") || strFolderType.Contains("IPM.APPOINTMENT")) { m_ViewTypeN = 5; }
-                else if (strFolderType.Contains("IPF.TASK") || strFolderType.Contains("IPM.TASK")) { m_ViewTypeN = 12; }
-                else if (strFolderType.Contains("IPF.JOURNAL") || strFolderType.Contains("IPM.JOURNAL")) { m_ViewTypeN = 11; }
-                else if (strFolderType.Contains("IPF.STICKYNOTE") || strFolderType.Contains("IPM.STICKYNOTE")) { m_ViewTypeN = 16; }
-                else { m_ViewTypeN = 10; }
+                else if (strFolderType.Contains("IPF.CONTACT") || strFolderType.Contains("IPM.CONTACT")) { imageIndex = 6; }
+                else if (strFolderType.Contains("IPF.APPOINTMENT") || strFolderType.Contains("IPM.APPOINTMENT")) { imageIndex = 5; }
+                else if (strFolderType.Contains("IPF.TASK") || strFolderType.Contains("IPM.TASK")) { imageIndex = 12; }
+                else if (strFolderType.Contains("IPF.JOURNAL") || strFolderType.Contains("IPM.JOURNAL")) { imageIndex = 11; }
+                else if (strFolderType.Contains("IPF.STICKYNOTE") || strFolderType.Contains("IPM.STICKYNOTE")) { imageIndex = 16; }
+                else { imageIndex = 10; }
             }
             catch (Exception)
             {
             }
             // A null strFolderType throws inside the try and yields 0.
-            return m_ViewTypeN;
+            return imageIndex;
         }
 
         /// <summary>
@@ -211,10 +211,9 @@ namespace RenbeRix
         /// Adds one EML message as a grid row; i is not used, and a non-empty str is stored as the
         /// row tag in place of the message object.
         /// </summary>
-        public void toAddEMLItem(object item1, int i, string str)
+        public void toAddEMLItem(object item, int i, string str)
         {
             int iRow = 0;
-            object item = item1;
             try
             {
                 // With the "as" cast, a non-MailMessage item becomes null and the next line
