@@ -160,9 +160,9 @@ namespace RenbeRix
                 {
                     FunToExtractAttachmentPstMIC(strPath, objGS, objGS, selectedFolder.GetContents(), true);
                 }
-                catch (Exception exceptionReadMessageA1) when (exceptionReadMessageA1.Message.Equals("Could not read messages in folder"))
+                catch (Exception exceptionReadMessage) when (exceptionReadMessage.Message.Equals("Could not read messages in folder"))
                 {
-                    WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessageA1.Message + "\n" + exceptionReadMessageA1.StackTrace + "\n__\n\n\n");
+                    WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessage.Message + "\n" + exceptionReadMessage.StackTrace + "\n__\n\n\n");
                     m_PS.Dispose();
                     m_PS = PersonalStorage.FromFile(path, false);
                     m_PS.TryToGetFolderById(id, out selectedFolder);
@@ -208,8 +208,8 @@ namespace RenbeRix
             List<MailMessage> lstMM = funToReadMBOX(path);
             string[] arrForPath = path.Split('\\', '/').Last().Split('.');
             string strPath = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + node.FullPath.Replace(":", "")) + "\\" + arrForPath[arrForPath.Length - 1];
-            string path22 = strToCreateDirectory(strPath, lstMM.Count);
-            funToRunItems(path, "Extracting", lstMM.Count, null, i => funToSaveAttachments(MapiMessage.FromMailMessage(lstMM[i]).Attachments, path22));
+            string saveFolder = strToCreateDirectory(strPath, lstMM.Count);
+            funToRunItems(path, "Extracting", lstMM.Count, null, i => funToSaveAttachments(MapiMessage.FromMailMessage(lstMM[i]).Attachments, saveFolder));
         }
 
         void ExportSearchEMLFolder(TreeNode node)
@@ -241,8 +241,8 @@ namespace RenbeRix
         /// </summary>
         void FunToExtractAttachmentPstMID(string path, FolderIdGetSet gs, FolderIdGetSet gs1, IList<string> entryIds, bool bRecursive)
         {
-            string path22 = strToCreateDirectory(path, entryIds.Count);
-            funToRunItems(gs.Path, "Extracting", entryIds.Count, null, i => funToSaveAttachments(m_PS.ExtractMessage(entryIds[i]).Attachments, path22));
+            string saveFolder = strToCreateDirectory(path, entryIds.Count);
+            funToRunItems(gs.Path, "Extracting", entryIds.Count, null, i => funToSaveAttachments(m_PS.ExtractMessage(entryIds[i]).Attachments, saveFolder));
         }
 
         /// <summary>
@@ -269,8 +269,8 @@ namespace RenbeRix
         {
             string[] files = searchPattern == null ? new[] { path } : funToListFiles(path, searchPattern);
             string strPath = funToMakeDirAcceptable(Kernel_Email_Converter.m_MainPath + "\\" + node.FullPath.Replace(":", ""));
-            string path22 = strToCreateDirectory(strPath, files.Length);
-            funToRunItems(path, "Extracting", files.Length, files, i => funToSaveAttachments(MapiMessage.Load(funToReturnLongPathValid(funToVerifyLongPath(files[i])), load).Attachments, path22));
+            string saveFolder = strToCreateDirectory(strPath, files.Length);
+            funToRunItems(path, "Extracting", files.Length, files, i => funToSaveAttachments(MapiMessage.Load(funToReturnLongPathValid(funToVerifyLongPath(files[i])), load).Attachments, saveFolder));
         }
 
         /// <summary>
@@ -279,14 +279,14 @@ namespace RenbeRix
         /// </summary>
         string[] funToListFiles(string path, string searchPattern)
         {
-            string path11 = funToVerifyLongPath(path);
+            string folderPath = funToVerifyLongPath(path);
             try
             {
-                return Directory.GetFiles(path11, searchPattern);
+                return Directory.GetFiles(folderPath, searchPattern);
             }
             catch (Exception)
             {
-                return Directory.GetFiles(funToReturnLongPathValid(path11), searchPattern);
+                return Directory.GetFiles(funToReturnLongPathValid(folderPath), searchPattern);
             }
         }
 
@@ -345,12 +345,12 @@ namespace RenbeRix
         }
 
         /// <summary>
-        /// Saves one message's attachments into path22 with ExtractAttachment's rules: unnamed ones and
-        /// ones without content are skipped; with m_BoolFilter on, include mode saves only the
-        /// extensions in m_ExtFilter and exclude mode only the others; invalid name characters
+        /// Saves one message's attachments into saveFolder with ExtractAttachment's rules: unnamed
+        /// ones and ones without content are skipped; with m_BoolFilter on, include mode saves only
+        /// the extensions in m_ExtFilter and exclude mode only the others; invalid name characters
         /// become '_'; a taken name gets " (n)". A failed attachment is logged and skipped.
         /// </summary>
-        void funToSaveAttachments(MapiAttachmentCollection attachments, string path22)
+        void funToSaveAttachments(MapiAttachmentCollection attachments, string saveFolder)
         {
             foreach (MapiAttachment attach in attachments)
             {
@@ -363,7 +363,7 @@ namespace RenbeRix
                     string nameAttach = attach.LongFileName;
                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                         nameAttach = nameAttach.Replace(cInvalid, '_');
-                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                 }
                 catch (Exception ex)
                 {

@@ -92,11 +92,10 @@ namespace RenbeRix
                         if (tr.StateImageIndex == 1)
                         {
                             lstNode.Add(tr);
-                            FolderIdGetSet objGS1 = (FolderIdGetSet)tr.Tag;
                             // The MBOX folder and OLM handling in this method lists only the
                             // node's own folder. Without this step, child nodes under an MBOX or
                             // OLM root in state image 1 would never reach the node loop.
-                            if (objGS1.Type == "MBOX Root Folder" || objGS1.Type == "MBOX Root Folder File" || objGS1.Type == "OLM")
+                            if (objGS.Type == "MBOX Root Folder" || objGS.Type == "MBOX Root Folder File" || objGS.Type == "OLM")
                             {
                                 if (tr.Nodes.Count > 0)
                                     FindCheckedNodesOthers(lstNode, tr.Nodes);
@@ -162,20 +161,20 @@ namespace RenbeRix
                                     // removed, before funToMakeDirAcceptable adjusts it. For
                                     // example, tree path "C:\Mail\Inbox" under m_MainPath "D:\Out"
                                     // gives "D:\Out\C\Mail\Inbox".
-                                    string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                    mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                    string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                    mainPath = funToMakeDirAcceptable(mainPath);
 
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
                                     // Only *.eml files directly inside the folder are read.
                                     // Directory.GetFiles with a pattern does not descend, so
                                     // subfolders are reached only as tree nodes of their own.
-                                    string searchPattern1 = "*.eml";
-                                    string path111 = funToVerifyLongPath(objGS2.Path);
-                                    string[] files1 = null;
+                                    string searchPattern = "*.eml";
+                                    string folderPath = funToVerifyLongPath(objGS2.Path);
+                                    string[] files = null;
                                     // The first listing uses funToVerifyLongPath's result. If that
                                     // throws, the path gets the extended-length prefix and is
                                     // listed again: "\\server\share\x" becomes
@@ -185,28 +184,28 @@ namespace RenbeRix
                                     // the outermost catch.
                                     try
                                     {
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     catch (Exception)
                                     {
-                                        if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                         {
                                             // TrimStart removes every leading backslash, so the
                                             // "UNC\" form gets exactly one separator after it.
-                                            path111 = path111.TrimStart('\\');
-                                            path111 = "\\\\?\\UNC\\" + path111;
+                                            folderPath = folderPath.TrimStart('\\');
+                                            folderPath = "\\\\?\\UNC\\" + folderPath;
                                         }
-                                        if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = "\\\\?\\" + path111;
+                                            folderPath = "\\\\?\\" + folderPath;
                                         }
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
-                                    int iTotal = files1.Length;
+                                    int iTotal = files.Length;
 
-                                    // path22 is the folder that receives every attachment saved
+                                    // saveFolder is the folder that receives every attachment saved
                                     // for this node. It is requested even when iTotal is 0.
-                                    path22 = strToCreateDirectory(mainPath1, iTotal);
+                                    saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                     // i starts at 1 so the bar and "item No.- i of n" name the
                                     // current file. It is raised after every file, including
@@ -223,11 +222,11 @@ namespace RenbeRix
 
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                    foreach (string file in files1)
+                                    foreach (string file in files)
                                     {
                                         try
                                         {
-                                            string tempLPF1 = funToVerifyLongPath(file);
+                                            string tempLPF = funToVerifyLongPath(file);
                                             // The abort check sits inside the try, after
                                             // funToVerifyLongPath. break leaves the file loop, and
                                             // the usage step below still stores the bytes counted
@@ -252,7 +251,7 @@ namespace RenbeRix
                                             // The length is added before the message is loaded, so
                                             // a file that later fails to parse still counts toward
                                             // the cap and the stored usage.
-                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                             sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                             // Progress errors are swallowed so a display problem
@@ -266,18 +265,17 @@ namespace RenbeRix
                                             {
                                             }
 
-                                            string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
                                             // Loads with PreserveTnefAttachments set. If the
                                             // message cannot be loaded, the exception goes to this
                                             // file's catch, is logged, and the loop moves on.
-                                            EmlLoadOptions load1 = new EmlLoadOptions();
-                                            load1.PreserveTnefAttachments = true;
+                                            EmlLoadOptions load = new EmlLoadOptions();
+                                            load.PreserveTnefAttachments = true;
 
-                                            MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                            MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                            if (attachmentCollection1.Count != 0)
+                                            if (attachmentCollection.Count != 0)
                                             {
-                                                foreach (MapiAttachment attach in attachmentCollection1)
+                                                foreach (MapiAttachment attach in attachmentCollection)
                                                 {
                                                     // Attachments with an empty or null LongFileName are
                                                     // never saved and never logged.
@@ -296,36 +294,36 @@ namespace RenbeRix
                                                         {
                                                             if (ExtractAttachments.m_BoolInclude)
                                                             {
-                                                                bool attachIs1 = false;
+                                                                bool attachIs = false;
                                                                 // The loop does not stop at the first match; any
                                                                 // match decides the flag.
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = true;
+                                                                        attachIs = true;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
                                                                         // Each character from Path.GetInvalidFileNameChars
                                                                         // is replaced with '_'. "a:b?.pdf" is saved as
                                                                         // "a_b_.pdf", and a '\' or '/' in the name cannot
-                                                                        // add a folder level under path22.
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        // add a folder level under saveFolder.
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         // Attachments with null Content are skipped without
                                                                         // a log entry.
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -345,28 +343,28 @@ namespace RenbeRix
                                                             {
                                                                 // Exclude mode starts as true and any matching entry
                                                                 // clears it.
-                                                                bool attachIs1 = true;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = true;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = false;
+                                                                        attachIs = false;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -385,16 +383,16 @@ namespace RenbeRix
                                                             // content is saved.
                                                             try
                                                             {
-                                                                string nameAttach1 = attach.LongFileName;
+                                                                string nameAttach = attach.LongFileName;
                                                                 foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                 {
-                                                                    if (nameAttach1.Contains(cInvalid))
+                                                                    if (nameAttach.Contains(cInvalid))
                                                                     {
-                                                                        nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                        nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                     }
                                                                 }
                                                                 if (attach.Content != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -537,8 +535,8 @@ namespace RenbeRix
                                 {
                                     try
                                     {
-                                        string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                        mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                        string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                        mainPath = funToMakeDirAcceptable(mainPath);
                                         // Any store opened for an earlier node is disposed before
                                         // the next file is opened, so at most one PersonalStorage
                                         // is held at a time.
@@ -555,11 +553,11 @@ namespace RenbeRix
                                             // An exception here goes to WriteLog only, never to
                                             // WriteLogOuter.
                                             MessageInfoCollection messages = selectedFolder.GetContents();
-                                            FunToExtractAttachmentPstMIC(mainPath1, objGS2, objGS2, messages, false);
+                                            FunToExtractAttachmentPstMIC(mainPath, objGS2, objGS2, messages, false);
                                         }
-                                        catch (Exception exceptionReadMessageA1)
+                                        catch (Exception exceptionReadMessage)
                                         {
-                                            WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessageA1.Message + "\n" + exceptionReadMessageA1.StackTrace + "\n__\n\n\n");
+                                            WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessage.Message + "\n" + exceptionReadMessage.StackTrace + "\n__\n\n\n");
                                             // The fallback runs only for this exact message text.
                                             // The store is reopened with the two-argument
                                             // FromFile, the folder is looked up again, and its
@@ -567,7 +565,7 @@ namespace RenbeRix
                                             // FindMessages for FunToExtractAttachmentPstMID. Any
                                             // other message ends this node after logging. A
                                             // failure inside the fallback reaches the catch below.
-                                            if (exceptionReadMessageA1.Message.Equals("Could not read messages in folder"))
+                                            if (exceptionReadMessage.Message.Equals("Could not read messages in folder"))
                                             {
                                                 if (m_PS != null)
                                                 {
@@ -578,23 +576,23 @@ namespace RenbeRix
                                                     m_PS = null;
                                                 }
                                                 m_PS = PersonalStorage.FromFile(objGS2.Path,false);
-                                                FolderInfo selectedFolder1;
-                                                m_PS.TryToGetFolderById(objGS2.Id, out selectedFolder1);
-                                                IList<String> messagesList = m_PS.FindMessages(selectedFolder1.EntryIdString);
-                                                FunToExtractAttachmentPstMID(mainPath1, objGS2, objGS2, messagesList, false);
+                                                FolderInfo reopenedFolder;
+                                                m_PS.TryToGetFolderById(objGS2.Id, out reopenedFolder);
+                                                IList<String> messagesList = m_PS.FindMessages(reopenedFolder.EntryIdString);
+                                                FunToExtractAttachmentPstMID(mainPath, objGS2, objGS2, messagesList, false);
                                             }
                                         }
                                        
                                     }
-                                    catch (Exception exceptionReadPSTMsg33)
+                                    catch (Exception exceptionReadPSTMsg)
                                     {
                                         // Any other failure for this OST/PST node is logged and
                                         // the open store is disposed. The node loop then
                                         // continues.
-                                        WriteLog(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg33.Message + "\n" + exceptionReadPSTMsg33.StackTrace + "\n______________________________________\n\n\n");
+                                        WriteLog(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg.Message + "\n" + exceptionReadPSTMsg.StackTrace + "\n______________________________________\n\n\n");
                                         if (m_BoolLogReport)
                                         {
-                                            WriteLogOuter(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg33.Message + "\n______________________________________\n");
+                                            WriteLogOuter(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg.Message + "\n______________________________________\n");
                                         }
                                         if (m_PS != null)
                                         {
@@ -612,33 +610,33 @@ namespace RenbeRix
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
                                     // Same steps as the EML block, with *.emlx files and
                                     // EmlxLoadOptions.
                                     string searchPattern = "*.emlx";
-                                    string path11 = funToVerifyLongPath(objGS2.Path);
+                                    string folderPath = funToVerifyLongPath(objGS2.Path);
                                     string[] files = null;
                                     try
                                     {
-                                        files = Directory.GetFiles(path11, searchPattern);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     catch (Exception)
                                     {
-                                        if (path11.StartsWith("\\\\") && !path11.StartsWith("\\\\?\\"))
+                                        if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path11 = path11.TrimStart('\\');
-                                            path11 = "\\\\?\\UNC\\" + path11;
+                                            folderPath = folderPath.TrimStart('\\');
+                                            folderPath = "\\\\?\\UNC\\" + folderPath;
                                         }
-                                        if (path11.Contains(":") && !path11.StartsWith("\\\\?\\"))
+                                        if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path11 = "\\\\?\\" + path11;
+                                            folderPath = "\\\\?\\" + folderPath;
                                         }
-                                        files = Directory.GetFiles(path11, searchPattern);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     int iTotal = files.Length;
 
-                                    path22 = strToCreateDirectory(mainPath, iTotal);
+                                    saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                     int i = 1;
 
@@ -676,7 +674,6 @@ namespace RenbeRix
                                             {
                                             }
 
-                                            string[] fileNameSplitedMMM = tempLPF.Split('\\');
                                             EmlxLoadOptions load = new EmlxLoadOptions();
                                             // PreserveEmbeddedMessageFormat is set for EMLX
                                             // loading. The attachment handling below follows the
@@ -716,7 +713,7 @@ namespace RenbeRix
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -751,7 +748,7 @@ namespace RenbeRix
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -777,7 +774,7 @@ namespace RenbeRix
                                                                     }
                                                                 }
                                                                 if (attach.Content != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -854,37 +851,37 @@ namespace RenbeRix
                                 {
                                     // Single EML folder: the same listing, cap, filter and naming
                                     // rules as the whole-folder EML block.
-                                    string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                    mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                    string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                    mainPath = funToMakeDirAcceptable(mainPath);
 
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
-                                    string searchPattern1 = "*.eml";
-                                    string path111 = funToVerifyLongPath(objGS2.Path);
-                                    string[] files1 = null;
+                                    string searchPattern = "*.eml";
+                                    string folderPath = funToVerifyLongPath(objGS2.Path);
+                                    string[] files = null;
                                     try
                                     {
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     catch (Exception)
                                     {
-                                        if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = path111.TrimStart('\\');
-                                            path111 = "\\\\?\\UNC\\" + path111;
+                                            folderPath = folderPath.TrimStart('\\');
+                                            folderPath = "\\\\?\\UNC\\" + folderPath;
                                         }
-                                        if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = "\\\\?\\" + path111;
+                                            folderPath = "\\\\?\\" + folderPath;
                                         }
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
-                                    int iTotal = files1.Length;
+                                    int iTotal = files.Length;
 
-                                    path22 = strToCreateDirectory(mainPath1, iTotal);
+                                    saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                     int i = 1;
 
@@ -894,11 +891,11 @@ namespace RenbeRix
 
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                    foreach (string file in files1)
+                                    foreach (string file in files)
                                     {
                                         try
                                         {
-                                            string tempLPF1 = funToVerifyLongPath(file);
+                                            string tempLPF = funToVerifyLongPath(file);
                                             if (m_bAbort)
                                                 break;
 
@@ -908,7 +905,7 @@ namespace RenbeRix
                                                     break;
                                             }
 
-                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                             sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                             try
@@ -920,15 +917,14 @@ namespace RenbeRix
                                             {
                                             }
 
-                                            string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                            EmlLoadOptions load1 = new EmlLoadOptions();
-                                            load1.PreserveTnefAttachments = true;
+                                            EmlLoadOptions load = new EmlLoadOptions();
+                                            load.PreserveTnefAttachments = true;
 
-                                            MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                            MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                            if (attachmentCollection1.Count != 0)
+                                            if (attachmentCollection.Count != 0)
                                             {
-                                                foreach (MapiAttachment attach in attachmentCollection1)
+                                                foreach (MapiAttachment attach in attachmentCollection)
                                                 {
                                                     if (!string.IsNullOrEmpty(attach.LongFileName))
                                                     {
@@ -936,28 +932,28 @@ namespace RenbeRix
                                                         {
                                                             if (ExtractAttachments.m_BoolInclude)
                                                             {
-                                                                bool attachIs1 = false;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = false;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = true;
+                                                                        attachIs = true;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -971,28 +967,28 @@ namespace RenbeRix
                                                             }
                                                             else
                                                             {
-                                                                bool attachIs1 = true;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = true;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = false;
+                                                                        attachIs = false;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1009,16 +1005,16 @@ namespace RenbeRix
                                                         {
                                                             try
                                                             {
-                                                                string nameAttach1 = attach.LongFileName;
+                                                                string nameAttach = attach.LongFileName;
                                                                 foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                 {
-                                                                    if (nameAttach1.Contains(cInvalid))
+                                                                    if (nameAttach.Contains(cInvalid))
                                                                     {
-                                                                        nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                        nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                     }
                                                                 }
                                                                 if (attach.Content != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1093,37 +1089,37 @@ namespace RenbeRix
                                 {
                                     // Single MBOX folder: it is read as a set of *.eml files,
                                     // exactly like the EML block.
-                                    string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                    mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                    string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                    mainPath = funToMakeDirAcceptable(mainPath);
 
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
-                                    string searchPattern1 = "*.eml";
-                                    string path111 = funToVerifyLongPath(objGS2.Path);
-                                    string[] files1 = null;
+                                    string searchPattern = "*.eml";
+                                    string folderPath = funToVerifyLongPath(objGS2.Path);
+                                    string[] files = null;
                                     try
                                     {
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     catch (Exception)
                                     {
-                                        if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = path111.TrimStart('\\');
-                                            path111 = "\\\\?\\UNC\\" + path111;
+                                            folderPath = folderPath.TrimStart('\\');
+                                            folderPath = "\\\\?\\UNC\\" + folderPath;
                                         }
-                                        if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = "\\\\?\\" + path111;
+                                            folderPath = "\\\\?\\" + folderPath;
                                         }
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
-                                    int iTotal = files1.Length;
+                                    int iTotal = files.Length;
 
-                                    path22 = strToCreateDirectory(mainPath1, iTotal);
+                                    saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                     int i = 1;
 
@@ -1133,11 +1129,11 @@ namespace RenbeRix
 
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                    foreach (string file in files1)
+                                    foreach (string file in files)
                                     {
                                         try
                                         {
-                                            string tempLPF1 = funToVerifyLongPath(file);
+                                            string tempLPF = funToVerifyLongPath(file);
                                             if (m_bAbort)
                                                 break;
 
@@ -1147,7 +1143,7 @@ namespace RenbeRix
                                                     break;
                                             }
 
-                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                             sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                             try
@@ -1159,15 +1155,14 @@ namespace RenbeRix
                                             {
                                             }
 
-                                            string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                            EmlLoadOptions load1 = new EmlLoadOptions();
-                                            load1.PreserveTnefAttachments = true;
+                                            EmlLoadOptions load = new EmlLoadOptions();
+                                            load.PreserveTnefAttachments = true;
 
-                                            MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                            MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                            if (attachmentCollection1.Count != 0)
+                                            if (attachmentCollection.Count != 0)
                                             {
-                                                foreach (MapiAttachment attach in attachmentCollection1)
+                                                foreach (MapiAttachment attach in attachmentCollection)
                                                 {
                                                     if (!string.IsNullOrEmpty(attach.LongFileName))
                                                     {
@@ -1175,28 +1170,28 @@ namespace RenbeRix
                                                         {
                                                             if (ExtractAttachments.m_BoolInclude)
                                                             {
-                                                                bool attachIs1 = false;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = false;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = true;
+                                                                        attachIs = true;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1210,28 +1205,28 @@ namespace RenbeRix
                                                             }
                                                             else
                                                             {
-                                                                bool attachIs1 = true;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = true;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = false;
+                                                                        attachIs = false;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1248,16 +1243,16 @@ namespace RenbeRix
                                                         {
                                                             try
                                                             {
-                                                                string nameAttach1 = attach.LongFileName;
+                                                                string nameAttach = attach.LongFileName;
                                                                 foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                 {
-                                                                    if (nameAttach1.Contains(cInvalid))
+                                                                    if (nameAttach.Contains(cInvalid))
                                                                     {
-                                                                        nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                        nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                     }
                                                                 }
                                                                 if (attach.Content != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1333,37 +1328,37 @@ namespace RenbeRix
                                 {
                                     // Single MSG folder: *.msg files loaded with default
                                     // MsgLoadOptions; the rest follows the EML block.
-                                    string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                    mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                    string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                    mainPath = funToMakeDirAcceptable(mainPath);
 
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
-                                    string searchPattern1 = "*.msg";
-                                    string path111 = funToVerifyLongPath(objGS2.Path);
-                                    string[] files1 = null;
+                                    string searchPattern = "*.msg";
+                                    string folderPath = funToVerifyLongPath(objGS2.Path);
+                                    string[] files = null;
                                     try
                                     {
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
                                     catch (Exception)
                                     {
-                                        if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = path111.TrimStart('\\');
-                                            path111 = "\\\\?\\UNC\\" + path111;
+                                            folderPath = folderPath.TrimStart('\\');
+                                            folderPath = "\\\\?\\UNC\\" + folderPath;
                                         }
-                                        if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                        if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                         {
-                                            path111 = "\\\\?\\" + path111;
+                                            folderPath = "\\\\?\\" + folderPath;
                                         }
-                                        files1 = Directory.GetFiles(path111, searchPattern1);
+                                        files = Directory.GetFiles(folderPath, searchPattern);
                                     }
-                                    int iTotal = files1.Length;
+                                    int iTotal = files.Length;
 
-                                    path22 = strToCreateDirectory(mainPath1, iTotal);
+                                    saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                     int i = 1;
 
@@ -1373,11 +1368,11 @@ namespace RenbeRix
 
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                    foreach (string file in files1)
+                                    foreach (string file in files)
                                     {
                                         try
                                         {
-                                            string tempLPF1 = funToVerifyLongPath(file);
+                                            string tempLPF = funToVerifyLongPath(file);
                                             if (m_bAbort)
                                                 break;
 
@@ -1387,7 +1382,7 @@ namespace RenbeRix
                                                     break;
                                             }
 
-                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                            FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                             sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                             try
@@ -1399,14 +1394,13 @@ namespace RenbeRix
                                             {
                                             }
 
-                                            string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                            MsgLoadOptions load1 = new MsgLoadOptions();
+                                            MsgLoadOptions load = new MsgLoadOptions();
 
-                                            MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                            MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                            if (attachmentCollection1.Count != 0)
+                                            if (attachmentCollection.Count != 0)
                                             {
-                                                foreach (MapiAttachment attach in attachmentCollection1)
+                                                foreach (MapiAttachment attach in attachmentCollection)
                                                 {
                                                     if (!string.IsNullOrEmpty(attach.LongFileName))
                                                     {
@@ -1414,28 +1408,28 @@ namespace RenbeRix
                                                         {
                                                             if (ExtractAttachments.m_BoolInclude)
                                                             {
-                                                                bool attachIs1 = false;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = false;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = true;
+                                                                        attachIs = true;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1449,28 +1443,28 @@ namespace RenbeRix
                                                             }
                                                             else
                                                             {
-                                                                bool attachIs1 = true;
-                                                                foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                bool attachIs = true;
+                                                                foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
-                                                                    if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                    if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs1 = false;
+                                                                        attachIs = false;
                                                                     }
                                                                 }
-                                                                if (attachIs1)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
-                                                                        string nameAttach1 = attach.LongFileName;
+                                                                        string nameAttach = attach.LongFileName;
                                                                         foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                         {
-                                                                            if (nameAttach1.Contains(cInvalid))
+                                                                            if (nameAttach.Contains(cInvalid))
                                                                             {
-                                                                                nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                             }
                                                                         }
                                                                         if (attach.Content != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1487,16 +1481,16 @@ namespace RenbeRix
                                                         {
                                                             try
                                                             {
-                                                                string nameAttach1 = attach.LongFileName;
+                                                                string nameAttach = attach.LongFileName;
                                                                 foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                 {
-                                                                    if (nameAttach1.Contains(cInvalid))
+                                                                    if (nameAttach.Contains(cInvalid))
                                                                     {
-                                                                        nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                        nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                     }
                                                                 }
                                                                 if (attach.Content != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1649,9 +1643,9 @@ namespace RenbeRix
                                         iTotal = lstolmMessageCollection.Count;
                                     }
 
-                                    string path22 = "";
+                                    string saveFolder = "";
 
-                                    path22 = strToCreateDirectory(strPath, iTotal);
+                                    saveFolder = strToCreateDirectory(strPath, iTotal);
 
                                     
                                     progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
@@ -1703,15 +1697,15 @@ namespace RenbeRix
                                                         {
                                                             if (ExtractAttachments.m_BoolInclude)
                                                             {
-                                                                bool attachIs11 = false;
+                                                                bool attachIs = false;
                                                                 foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
                                                                     if (GetExtension(attach.Name).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs11 = true;
+                                                                        attachIs = true;
                                                                     }
                                                                 }
-                                                                if (attachIs11)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
@@ -1726,7 +1720,7 @@ namespace RenbeRix
                                                                         // Attachments with a null ContentStream are skipped
                                                                         // without a log entry.
                                                                         if (attach.ContentStream != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MAILMESSAGE", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MAILMESSAGE", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1740,15 +1734,15 @@ namespace RenbeRix
                                                             }
                                                             else
                                                             {
-                                                                bool attachIs11 = true;
+                                                                bool attachIs = true;
                                                                 foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                 {
                                                                     if (GetExtension(attach.Name).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                     {
-                                                                        attachIs11 = false;
+                                                                        attachIs = false;
                                                                     }
                                                                 }
-                                                                if (attachIs11)
+                                                                if (attachIs)
                                                                 {
                                                                     try
                                                                     {
@@ -1761,7 +1755,7 @@ namespace RenbeRix
                                                                             }
                                                                         }
                                                                         if (attach.ContentStream != null)
-                                                                            FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "OST/PST", attach);
+                                                                            FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "OST/PST", attach);
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1787,7 +1781,7 @@ namespace RenbeRix
                                                                     }
                                                                 }
                                                                 if (attach.ContentStream != null)
-                                                                    FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MAILMESSAGE", attach);
+                                                                    FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MAILMESSAGE", attach);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1825,29 +1819,29 @@ namespace RenbeRix
                                         }
                                     }
 
-                                    string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                    mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                    string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                    mainPath = funToMakeDirAcceptable(mainPath);
 
                                     labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                     labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
                                     // funToReadMBOX returns every message as a list before
                                     // extraction starts, and that count sets the bar maximum.
-                                    List<MailMessage> lstMM1 = funToReadMBOX(objGS2.Path);
-                                    int iCount = lstMM1.Count;
+                                    List<MailMessage> lstMM = funToReadMBOX(objGS2.Path);
+                                    int iCount = lstMM.Count;
 
                                     // The output subfolder is the text after the last '.' of the
                                     // file name. "D:\Mail\Inbox.mbox" gives "mbox", and
                                     // "D:\Mail\Inbox" gives "Inbox".
-                                    string[] arrForPath1 = (objGS2.Path).Split('\\');
-                                    string pathFolder1 = arrForPath1[arrForPath1.Length - 1];
-                                    string[] arrForPath14 = (pathFolder1).Split('.');
-                                    pathFolder1 = arrForPath14[arrForPath14.Length - 1];
+                                    string[] arrForPath = (objGS2.Path).Split('\\');
+                                    string pathFolder = arrForPath[arrForPath.Length - 1];
+                                    string[] arrForName = (pathFolder).Split('.');
+                                    pathFolder = arrForName[arrForName.Length - 1];
 
-                                    mainPath1 = mainPath1 + "\\" + pathFolder1;
+                                    mainPath = mainPath + "\\" + pathFolder;
 
-                                    string path22 = "";
-                                    path22 = strToCreateDirectory(mainPath1, iCount);
+                                    string saveFolder = "";
+                                    saveFolder = strToCreateDirectory(mainPath, iCount);
 
                                     // For an empty mailbox, only the output folder is requested.
                                     // The bar Maximum stays 0 until the final step sets it to 1.
@@ -1859,7 +1853,7 @@ namespace RenbeRix
                                         int i = 0;
                                         progressBar1.Invoke(new Action(() => progressBar1.Maximum = iCount));
 
-                                        foreach (MailMessage mm in lstMM1)
+                                        foreach (MailMessage mm in lstMM)
                                         {
                                             try
                                             {
@@ -1892,28 +1886,28 @@ namespace RenbeRix
                                                             {
                                                                 if (ExtractAttachments.m_BoolInclude)
                                                                 {
-                                                                    bool attachIs1 = false;
-                                                                    foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                    bool attachIs = false;
+                                                                    foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                     {
-                                                                        if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                        if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                         {
-                                                                            attachIs1 = true;
+                                                                            attachIs = true;
                                                                         }
                                                                     }
-                                                                    if (attachIs1)
+                                                                    if (attachIs)
                                                                     {
                                                                         try
                                                                         {
-                                                                            string nameAttach1 = attach.LongFileName;
+                                                                            string nameAttach = attach.LongFileName;
                                                                             foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                             {
-                                                                                if (nameAttach1.Contains(cInvalid))
+                                                                                if (nameAttach.Contains(cInvalid))
                                                                                 {
-                                                                                    nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                    nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                                 }
                                                                             }
                                                                             if (attach.Content != null)
-                                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -1927,28 +1921,28 @@ namespace RenbeRix
                                                                 }
                                                                 else
                                                                 {
-                                                                    bool attachIs1 = true;
-                                                                    foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                                    bool attachIs = true;
+                                                                    foreach (string str in ExtractAttachments.m_ExtFilter)
                                                                     {
-                                                                        if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                        if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                         {
-                                                                            attachIs1 = false;
+                                                                            attachIs = false;
                                                                         }
                                                                     }
-                                                                    if (attachIs1)
+                                                                    if (attachIs)
                                                                     {
                                                                         try
                                                                         {
-                                                                            string nameAttach1 = attach.LongFileName;
+                                                                            string nameAttach = attach.LongFileName;
                                                                             foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                             {
-                                                                                if (nameAttach1.Contains(cInvalid))
+                                                                                if (nameAttach.Contains(cInvalid))
                                                                                 {
-                                                                                    nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                                    nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                                 }
                                                                             }
                                                                             if (attach.Content != null)
-                                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -1965,16 +1959,16 @@ namespace RenbeRix
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2028,31 +2022,31 @@ namespace RenbeRix
                                 labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                 labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                string path22 = "";
+                                string saveFolder = "";
 
                                 string searchPattern = "*.emlx";
-                                string path11 = funToVerifyLongPath(objGS2.Path);
+                                string folderPath = funToVerifyLongPath(objGS2.Path);
                                 string[] files = null;
                                 try
                                 {
-                                    files = Directory.GetFiles(path11, searchPattern);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
                                 catch (Exception)
                                 {
-                                    if (path11.StartsWith("\\\\") && !path11.StartsWith("\\\\?\\"))
+                                    if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path11 = path11.TrimStart('\\');
-                                        path11 = "\\\\?\\UNC\\" + path11;
+                                        folderPath = folderPath.TrimStart('\\');
+                                        folderPath = "\\\\?\\UNC\\" + folderPath;
                                     }
-                                    if (path11.Contains(":") && !path11.StartsWith("\\\\?\\"))
+                                    if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path11 = "\\\\?\\" + path11;
+                                        folderPath = "\\\\?\\" + folderPath;
                                     }
-                                    files = Directory.GetFiles(path11, searchPattern);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
                                 int iTotal = files.Length;
 
-                                path22 = strToCreateDirectory(mainPath, iTotal);
+                                saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                 int i = 1;
 
@@ -2088,7 +2082,6 @@ namespace RenbeRix
                                         {
                                         }
 
-                                        string[] fileNameSplitedMMM = tempLPF.Split('\\');
                                         EmlxLoadOptions load = new EmlxLoadOptions();
                                         load.PreserveEmbeddedMessageFormat = true;
 
@@ -2125,7 +2118,7 @@ namespace RenbeRix
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2160,7 +2153,7 @@ namespace RenbeRix
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2186,7 +2179,7 @@ namespace RenbeRix
                                                                 }
                                                             }
                                                             if (attach.Content != null)
-                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach, "MSG", attach);
+                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2262,37 +2255,37 @@ namespace RenbeRix
                             else if ((objGS2).Type.Equals("EML Folder"))
                             {
                                 // Same steps and rules as the single EML folder handler above.
-                                string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                mainPath = funToMakeDirAcceptable(mainPath);
 
                                 labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                 labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                string path22 = "";
+                                string saveFolder = "";
 
-                                string searchPattern1 = "*.eml";
-                                string path111 = funToVerifyLongPath(objGS2.Path);
-                                string[] files1 = null;
+                                string searchPattern = "*.eml";
+                                string folderPath = funToVerifyLongPath(objGS2.Path);
+                                string[] files = null;
                                 try
                                 {
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
                                 catch (Exception)
                                 {
-                                    if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = path111.TrimStart('\\');
-                                        path111 = "\\\\?\\UNC\\" + path111;
+                                        folderPath = folderPath.TrimStart('\\');
+                                        folderPath = "\\\\?\\UNC\\" + folderPath;
                                     }
-                                    if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = "\\\\?\\" + path111;
+                                        folderPath = "\\\\?\\" + folderPath;
                                     }
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
-                                int iTotal = files1.Length;
+                                int iTotal = files.Length;
 
-                                path22 = strToCreateDirectory(mainPath1, iTotal);
+                                saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                 int i = 1;
 
@@ -2302,11 +2295,11 @@ namespace RenbeRix
 
                                 progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                foreach (string file in files1)
+                                foreach (string file in files)
                                 {
                                     try
                                     {
-                                        string tempLPF1 = funToVerifyLongPath(file);
+                                        string tempLPF = funToVerifyLongPath(file);
                                         if (m_bAbort)
                                             break;
 
@@ -2316,7 +2309,7 @@ namespace RenbeRix
                                                 break;
                                         }
 
-                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                         sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                         try
@@ -2328,15 +2321,14 @@ namespace RenbeRix
                                         {
                                         }
 
-                                        string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                        EmlLoadOptions load1 = new EmlLoadOptions();
-                                        load1.PreserveTnefAttachments = true;
+                                        EmlLoadOptions load = new EmlLoadOptions();
+                                        load.PreserveTnefAttachments = true;
 
-                                        MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                        MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                        if (attachmentCollection1.Count != 0)
+                                        if (attachmentCollection.Count != 0)
                                         {
-                                            foreach (MapiAttachment attach in attachmentCollection1)
+                                            foreach (MapiAttachment attach in attachmentCollection)
                                             {
                                                 if (!string.IsNullOrEmpty(attach.LongFileName))
                                                 {
@@ -2344,28 +2336,28 @@ namespace RenbeRix
                                                     {
                                                         if (ExtractAttachments.m_BoolInclude)
                                                         {
-                                                            bool attachIs1 = false;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = false;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = true;
+                                                                    attachIs = true;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2379,28 +2371,28 @@ namespace RenbeRix
                                                         }
                                                         else
                                                         {
-                                                            bool attachIs1 = true;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = true;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = false;
+                                                                    attachIs = false;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2417,16 +2409,16 @@ namespace RenbeRix
                                                     {
                                                         try
                                                         {
-                                                            string nameAttach1 = attach.LongFileName;
+                                                            string nameAttach = attach.LongFileName;
                                                             foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                             {
-                                                                if (nameAttach1.Contains(cInvalid))
+                                                                if (nameAttach.Contains(cInvalid))
                                                                 {
-                                                                    nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                    nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                 }
                                                             }
                                                             if (attach.Content != null)
-                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2500,37 +2492,37 @@ namespace RenbeRix
                             {
                                 // Same steps and rules as the single MBOX folder handler,
                                 // including the m_ViewType test on stored bytes.
-                                string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                mainPath = funToMakeDirAcceptable(mainPath);
 
                                 labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                 labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                string path22 = "";
+                                string saveFolder = "";
 
-                                string searchPattern1 = "*.eml";
-                                string path111 = funToVerifyLongPath(objGS2.Path);
-                                string[] files1 = null;
+                                string searchPattern = "*.eml";
+                                string folderPath = funToVerifyLongPath(objGS2.Path);
+                                string[] files = null;
                                 try
                                 {
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
                                 catch (Exception)
                                 {
-                                    if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = path111.TrimStart('\\');
-                                        path111 = "\\\\?\\UNC\\" + path111;
+                                        folderPath = folderPath.TrimStart('\\');
+                                        folderPath = "\\\\?\\UNC\\" + folderPath;
                                     }
-                                    if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = "\\\\?\\" + path111;
+                                        folderPath = "\\\\?\\" + folderPath;
                                     }
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
-                                int iTotal = files1.Length;
+                                int iTotal = files.Length;
 
-                                path22 = strToCreateDirectory(mainPath1, iTotal);
+                                saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                 int i = 1;
 
@@ -2540,11 +2532,11 @@ namespace RenbeRix
 
                                 progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                foreach (string file in files1)
+                                foreach (string file in files)
                                 {
                                     try
                                     {
-                                        string tempLPF1 = funToVerifyLongPath(file);
+                                        string tempLPF = funToVerifyLongPath(file);
                                         if (m_bAbort)
                                             break;
 
@@ -2554,7 +2546,7 @@ namespace RenbeRix
                                                 break;
                                         }
 
-                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                         sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                         try
@@ -2566,15 +2558,14 @@ namespace RenbeRix
                                         {
                                         }
 
-                                        string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                        EmlLoadOptions load1 = new EmlLoadOptions();
-                                        load1.PreserveTnefAttachments = true;
+                                        EmlLoadOptions load = new EmlLoadOptions();
+                                        load.PreserveTnefAttachments = true;
 
-                                        MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                        MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                        if (attachmentCollection1.Count != 0)
+                                        if (attachmentCollection.Count != 0)
                                         {
-                                            foreach (MapiAttachment attach in attachmentCollection1)
+                                            foreach (MapiAttachment attach in attachmentCollection)
                                             {
                                                 if (!string.IsNullOrEmpty(attach.LongFileName))
                                                 {
@@ -2582,28 +2573,28 @@ namespace RenbeRix
                                                     {
                                                         if (ExtractAttachments.m_BoolInclude)
                                                         {
-                                                            bool attachIs1 = false;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = false;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = true;
+                                                                    attachIs = true;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2617,28 +2608,28 @@ namespace RenbeRix
                                                         }
                                                         else
                                                         {
-                                                            bool attachIs1 = true;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = true;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = false;
+                                                                    attachIs = false;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2655,16 +2646,16 @@ namespace RenbeRix
                                                     {
                                                         try
                                                         {
-                                                            string nameAttach1 = attach.LongFileName;
+                                                            string nameAttach = attach.LongFileName;
                                                             foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                             {
-                                                                if (nameAttach1.Contains(cInvalid))
+                                                                if (nameAttach.Contains(cInvalid))
                                                                 {
-                                                                    nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                    nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                 }
                                                             }
                                                             if (attach.Content != null)
-                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2737,37 +2728,37 @@ namespace RenbeRix
                             else if ((objGS2).Type.Equals("MSG Folder"))
                             {
                                 // Same steps and rules as the single MSG folder handler.
-                                string mainPath1 = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
-                                mainPath1 = funToMakeDirAcceptable(mainPath1);
+                                string mainPath = Kernel_Email_Converter.m_MainPath + "\\" + trN.FullPath.Replace(":", "");
+                                mainPath = funToMakeDirAcceptable(mainPath);
 
                                 labelMigratingFolder.Invoke(new Action(() => labelMigratingFolder.Text = (objGS2).Path));
                                 labelMigratingFolder.Invoke(new Action(() => toolTip1.SetToolTip(labelMigratingFolder, (objGS2).Path)));
 
-                                string path22 = "";
+                                string saveFolder = "";
 
-                                string searchPattern1 = "*.msg";
-                                string path111 = funToVerifyLongPath(objGS2.Path);
-                                string[] files1 = null;
+                                string searchPattern = "*.msg";
+                                string folderPath = funToVerifyLongPath(objGS2.Path);
+                                string[] files = null;
                                 try
                                 {
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
                                 catch (Exception)
                                 {
-                                    if (path111.StartsWith("\\\\") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.StartsWith("\\\\") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = path111.TrimStart('\\');
-                                        path111 = "\\\\?\\UNC\\" + path111;
+                                        folderPath = folderPath.TrimStart('\\');
+                                        folderPath = "\\\\?\\UNC\\" + folderPath;
                                     }
-                                    if (path111.Contains(":") && !path111.StartsWith("\\\\?\\"))
+                                    if (folderPath.Contains(":") && !folderPath.StartsWith("\\\\?\\"))
                                     {
-                                        path111 = "\\\\?\\" + path111;
+                                        folderPath = "\\\\?\\" + folderPath;
                                     }
-                                    files1 = Directory.GetFiles(path111, searchPattern1);
+                                    files = Directory.GetFiles(folderPath, searchPattern);
                                 }
-                                int iTotal = files1.Length;
+                                int iTotal = files.Length;
 
-                                path22 = strToCreateDirectory(mainPath1, iTotal);
+                                saveFolder = strToCreateDirectory(mainPath, iTotal);
 
                                 int i = 1;
 
@@ -2777,11 +2768,11 @@ namespace RenbeRix
 
                                 progressBar1.Invoke(new Action(() => progressBar1.Maximum = iTotal));
 
-                                foreach (string file in files1)
+                                foreach (string file in files)
                                 {
                                     try
                                     {
-                                        string tempLPF1 = funToVerifyLongPath(file);
+                                        string tempLPF = funToVerifyLongPath(file);
                                         if (m_bAbort)
                                             break;
 
@@ -2791,7 +2782,7 @@ namespace RenbeRix
                                                 break;
                                         }
 
-                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF1);
+                                        FileInfo selectedFileInfo1 = new FileInfo(tempLPF);
                                         sizeSelectedLDC1 += selectedFileInfo1.Length;
 
                                         try
@@ -2803,14 +2794,13 @@ namespace RenbeRix
                                         {
                                         }
 
-                                        string[] fileNameSplitedMMM1 = tempLPF1.Split('\\');
-                                        MsgLoadOptions load1 = new MsgLoadOptions();
+                                        MsgLoadOptions load = new MsgLoadOptions();
 
-                                        MapiAttachmentCollection attachmentCollection1 = MapiMessage.Load(funToReturnLongPathValid(tempLPF1), load1).Attachments;
+                                        MapiAttachmentCollection attachmentCollection = MapiMessage.Load(funToReturnLongPathValid(tempLPF), load).Attachments;
 
-                                        if (attachmentCollection1.Count != 0)
+                                        if (attachmentCollection.Count != 0)
                                         {
-                                            foreach (MapiAttachment attach in attachmentCollection1)
+                                            foreach (MapiAttachment attach in attachmentCollection)
                                             {
                                                 if (!string.IsNullOrEmpty(attach.LongFileName))
                                                 {
@@ -2818,28 +2808,28 @@ namespace RenbeRix
                                                     {
                                                         if (ExtractAttachments.m_BoolInclude)
                                                         {
-                                                            bool attachIs1 = false;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = false;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = true;
+                                                                    attachIs = true;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2853,28 +2843,28 @@ namespace RenbeRix
                                                         }
                                                         else
                                                         {
-                                                            bool attachIs1 = true;
-                                                            foreach (string str1 in ExtractAttachments.m_ExtFilter)
+                                                            bool attachIs = true;
+                                                            foreach (string str in ExtractAttachments.m_ExtFilter)
                                                             {
-                                                                if (GetExtension(attach.LongFileName).Equals(str1, StringComparison.CurrentCultureIgnoreCase))
+                                                                if (GetExtension(attach.LongFileName).Equals(str, StringComparison.CurrentCultureIgnoreCase))
                                                                 {
-                                                                    attachIs1 = false;
+                                                                    attachIs = false;
                                                                 }
                                                             }
-                                                            if (attachIs1)
+                                                            if (attachIs)
                                                             {
                                                                 try
                                                                 {
-                                                                    string nameAttach1 = attach.LongFileName;
+                                                                    string nameAttach = attach.LongFileName;
                                                                     foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                                     {
-                                                                        if (nameAttach1.Contains(cInvalid))
+                                                                        if (nameAttach.Contains(cInvalid))
                                                                         {
-                                                                            nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                            nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                         }
                                                                     }
                                                                     if (attach.Content != null)
-                                                                        FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                        FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2891,16 +2881,16 @@ namespace RenbeRix
                                                     {
                                                         try
                                                         {
-                                                            string nameAttach1 = attach.LongFileName;
+                                                            string nameAttach = attach.LongFileName;
                                                             foreach (char cInvalid in Path.GetInvalidFileNameChars())
                                                             {
-                                                                if (nameAttach1.Contains(cInvalid))
+                                                                if (nameAttach.Contains(cInvalid))
                                                                 {
-                                                                    nameAttach1 = nameAttach1.Replace(cInvalid, '_');
+                                                                    nameAttach = nameAttach.Replace(cInvalid, '_');
                                                                 }
                                                             }
                                                             if (attach.Content != null)
-                                                                FunToSaveAttachmentUnique(path22 + "\\" + nameAttach1, "MSG", attach);
+                                                                FunToSaveAttachmentUnique(saveFolder + "\\" + nameAttach, "MSG", attach);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2991,10 +2981,10 @@ namespace RenbeRix
                                         MessageInfoCollection messages = selectedFolder.GetContents();
                                         FunToExtractAttachmentPstMIC(strPath, objGS2, objGS2, messages, false);
                                     }
-                                    catch (Exception exceptionReadMessageA1)
+                                    catch (Exception exceptionReadMessage)
                                     {
-                                        WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessageA1.Message + "\n" + exceptionReadMessageA1.StackTrace + "\n__\n\n\n");
-                                        if (exceptionReadMessageA1.Message.Equals("Could not read messages in folder"))
+                                        WriteLog(DateTime.Now.ToString() + "___" + exceptionReadMessage.Message + "\n" + exceptionReadMessage.StackTrace + "\n__\n\n\n");
+                                        if (exceptionReadMessage.Message.Equals("Could not read messages in folder"))
                                         {
                                             if (m_PS != null)
                                             {
@@ -3005,19 +2995,19 @@ namespace RenbeRix
                                                 m_PS = null;
                                             }
                                             m_PS = PersonalStorage.FromFile(objGS2.Path, false);
-                                            FolderInfo selectedFolder1;
-                                            m_PS.TryToGetFolderById(objGS2.Id, out selectedFolder1);
-                                            IList<String> messagesList = m_PS.FindMessages(selectedFolder1.EntryIdString);
+                                            FolderInfo reopenedFolder;
+                                            m_PS.TryToGetFolderById(objGS2.Id, out reopenedFolder);
+                                            IList<String> messagesList = m_PS.FindMessages(reopenedFolder.EntryIdString);
                                             FunToExtractAttachmentPstMID(strPath, objGS2, objGS2, messagesList, false);
                                         }
                                     }
                                 }
-                                catch (Exception exceptionReadPSTMsg33)
+                                catch (Exception exceptionReadPSTMsg)
                                 {
-                                    WriteLog(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg33.Message + "\n" + exceptionReadPSTMsg33.StackTrace + "\n______________________________________\n\n\n");
+                                    WriteLog(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg.Message + "\n" + exceptionReadPSTMsg.StackTrace + "\n______________________________________\n\n\n");
                                     if (m_BoolLogReport)
                                     {
-                                        WriteLogOuter(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg33.Message + "\n______________________________________\n");
+                                        WriteLogOuter(DateTime.Now.ToString() + "___" + exceptionReadPSTMsg.Message + "\n______________________________________\n");
                                     }
                                     if (m_PS != null)
                                     {
