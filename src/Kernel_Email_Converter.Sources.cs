@@ -222,7 +222,7 @@ namespace RenbeRix
                     dataGridView1.Columns[c + 2].HeaderText = m_ViewHeaders[layout][c];
 
                 WaitForm progressDialog = new WaitForm(5);
-                Thread Process = new Thread(delegate ()
+                Thread loadThread = new Thread(delegate ()
                 {
                     try
                     {
@@ -237,7 +237,7 @@ namespace RenbeRix
                         progressDialog.Close();
                     }));
                 });
-                Process.Start();
+                loadThread.Start();
                 progressDialog.ShowDialog();
             }
             catch (Exception ex)

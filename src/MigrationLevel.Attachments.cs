@@ -293,10 +293,10 @@ namespace RenbeRix
         /// <summary>
         /// Runs one folder's iTotal items as ExtractAttachment's blocks do: the label shows
         /// strSource, the bar and "(strItem) item No.- i of n" follow the items, m_bAbort stops the
-        /// loop, and a failed item is logged and skipped. When the items are files, their bytes are counted
-        /// before each is read: free or expired copies stop once the bytes counted plus
-        /// CForLaunchUp.m_UsedSizeFree reach 250 GB, and the bytes go to the usage record after
-        /// the loop.
+        /// loop, and a failed item is logged and skipped. When the items are files, their bytes
+        /// are counted before each is read: free or expired copies stop once the bytes counted
+        /// plus CForLaunchUp.m_UsedSizeFree reach 250 GB, and the bytes go to the usage record
+        /// after the loop.
         /// </summary>
         void funToRunItems(string strSource, string strItem, int iTotal, string[] files, Action<int> funToItem)
         {
