@@ -69,8 +69,8 @@ namespace RenbeRix
         /// <summary>
         /// Saves each selected row's message as "&lt;subject&gt;.eml" in the folder (a taken name
         /// gets " (1)", " (2)"...), unless the licence check stops it. Usage is recorded as
-        /// ExtractAttachment records it: an mbox or PST view uses up its source file, a file view adds
-        /// the bytes of the files it saved from (what funToVerifyLicenseConsumptionSelected
+        /// ExtractAttachment records it: an mbox or PST view uses up its source file, a file view
+        /// adds the bytes of the files it saved from (what funToVerifyLicenseConsumptionSelected
         /// measures).
         /// </summary>
         void funToSaveSelectedAsEml(string folder)

@@ -17,7 +17,8 @@ namespace RenbeRix
         /// Kernel_Email_Converter.m_ListRoot with ExtractAttachment's licence checks, node lists,
         /// caps, usage record, progress and Stop. funToMessage gets every message with the tree
         /// node that holds it; funToFinish (may be null) runs after the walk, before the window
-        /// shows the end. strRun and strItem name the run in the labels ("Extraction", "Extracting").
+        /// shows the end. strRun and strItem name the run in the labels ("Extraction",
+        /// "Extracting").
         /// </summary>
         void funToWalkMessages(string strRun, string strItem, Action<TreeNode, MailMessage> funToMessage, Action funToFinish)
         {
